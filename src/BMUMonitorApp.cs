@@ -51,7 +51,7 @@ namespace Galvilix.BMU.Tools
       // Takes the UI culture from app settings before any form string is read, so the resource
       // lookups below use that culture.
       Thread.CurrentThread.CurrentUICulture = new CultureInfo(ConfigurationSettings.AppSettings["CurrentUICulture"]);
-      ResourceManager FormStrings = new System.Resources.ResourceManager("Galvilix.BMU.Tools.Backup.FormStrings", System.Reflection.Assembly.GetExecutingAssembly());
+      ResourceManager FormStrings = new System.Resources.ResourceManager("Galvilix.BMU.Tools.FormStrings", System.Reflection.Assembly.GetExecutingAssembly());
       // Visual styles are enabled only on Windows NT with version 5.1 or later; version 5.0 fails
       // the minor-version test.
       if ((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version.Major >= 5) && (Environment.OSVersion.Version.Minor > 0))

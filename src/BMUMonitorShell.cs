@@ -137,6 +137,24 @@ namespace Galvilix.BMU.Tools
 		private Guid mGoUrlId;
 		private string mLastGoUrl;
 
+		public BMUMonitorShell(System.Collections.Specialized.HybridDictionary args)
+		{
+			InitializeComponent();
+			mArgs = args;
+			resourcesFormStrings = new System.Resources.ResourceManager("Galvilix.BMU.Tools.FormStrings", System.Reflection.Assembly.GetExecutingAssembly());
+			mExpiredMessageId = Guid.NewGuid();
+			mCloseMainWindowId = Guid.NewGuid();
+			mDoVerifyId = Guid.NewGuid();
+			mGoUrlId = Guid.NewGuid();
+			mSelectedItem = String.Empty;
+			mAboutSelected = "About";
+			mPurchaseSelected = "Purchase";
+			mSendFeedbackSelected = "SendFeedback";
+			mRegisterSelected = "Register";
+			mEvalFormSelected = "EvalForm";
+			mUpdateVersionItem = new UpdateVersionItem();
+		}
+
 		public bool UpdateAvailable
 		{
 			get{ return bUpdateAvailable; }
@@ -1862,7 +1880,8 @@ namespace Galvilix.BMU.Tools
 			// 
 			// mBMUServiceController
 			// 
-			this.mBMUServiceController.ServiceName = "BMUService";
+			try { this.mBMUServiceController.ServiceName = "BMUService"; }
+			catch (NotImplementedException e) { DBG.ERROR("No service manager: " + e.Message); }
 			// 
 			// mSuspendBackupsMenuItem
 			// 
@@ -2212,7 +2231,7 @@ namespace Galvilix.BMU.Tools
 			//If user clicks on the button, take the appropriate action and don't continue with backup 
 			//Otherwise, don't take any action and don't continue with backup. 
 			Galvilix.Utility.DBG.INFO("BMUMonitorShell::HandleOutOfSpaceError called.");
-			Galvilix.DataClad.UI.OutOfSpaceForm outOfSpace = new Galvilix.DataClad.UI.OutOfSpaceForm();
+			OutOfSpaceForm outOfSpace = new OutOfSpaceForm();
 			SetOpenModalForm(outOfSpace, String.Empty);
 			try
 			{
@@ -2227,16 +2246,16 @@ namespace Galvilix.BMU.Tools
 				{
 					switch (outOfSpace.SelectedAction)
 					{
-						case Galvilix.DataClad.UI.OutOfSpaceForm.Action.BuyMIBSpace:
+						case OutOfSpaceForm.Action.BuySpace:
 							BuyMIBSpace(providerId);
 							break;
-						case Galvilix.DataClad.UI.OutOfSpaceForm.Action.CleanUpDestination:
+						case OutOfSpaceForm.Action.CleanUp:
 							CleanUpDestination(providerId);
 							break;
-						case Galvilix.DataClad.UI.OutOfSpaceForm.Action.ReconfigureDestination:
+						case OutOfSpaceForm.Action.ConfigDestination:
 							ConfigureProviderInstance(providerId);
 							break;
-						case Galvilix.DataClad.UI.OutOfSpaceForm.Action.RemoveSomeFilesAndFolders:
+						case OutOfSpaceForm.Action.QuickPick:
 							DoSelectFoldersFiles(providerId);
 							break;
 					}

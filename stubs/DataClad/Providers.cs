@@ -1,0 +1,161 @@
+// Stand-in for the maker's Galvilix.DataClad engine library (not available here), written from the program's calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Galvilix.Utility;
+using XMLSettings;
+
+namespace Galvilix.DataClad.Providers
+{
+	public enum RuleTask { Add, AddOrModify, Modify }
+
+	public interface IProvider
+	{
+		Stream GetImageStream();
+		Stream GetGrayImageStream();
+		IDictionary GetConfig();
+		void ChangePassword(string oldPassword, string newPassword);
+	}
+
+	public interface IBackupProvider : IProvider
+	{
+		void MarkPurgeable(FileInstance instance);
+		void Cleanup();
+	}
+
+	[Serializable]
+	public class NotifyDestinationStatusEventArgs : EventArgs
+	{
+		public enum State { NotAvailable, Available }
+
+		readonly State mStatus;
+		public NotifyDestinationStatusEventArgs(State status) { mStatus = status; }
+		public State Status { get { return mStatus; } }
+	}
+
+	// The engine's provider for a plan: copies kept in the folder ProviderSettings/dest, laid out like the sources
+	// (C:\a\b.txt is stored as <dest>/C/a/b.txt, /home/a.txt as <dest>/home/a.txt).
+	public class FolderBackupProvider : MarshalByRefObject, IBackupProvider
+	{
+		static readonly string[] sConfigKeys = { "dest", "secure", "user", "mib" };
+		readonly string mSettingsPath;
+		readonly List<string> mPurgeable = new List<string>();
+
+		public FolderBackupProvider(string settingsPath)
+		{
+			mSettingsPath = settingsPath;
+		}
+
+		public override object InitializeLifetimeService() { return null; }
+
+		public string Destination
+		{
+			get
+			{
+				string dest = new Settings("", mSettingsPath).GetSettingStr("ProviderSettings", "dest", "");
+				return dest.Length == 0 ? "" : Path.GetFullPath(Path.Combine(ConfigManager.Instance.InstallDir, dest.Replace('\\', '/')));
+			}
+		}
+
+		public string StoredPath(string sourcePath)
+		{
+			string relative = sourcePath.Replace('\\', '/').Replace(":", "").TrimStart('/');
+			return Path.Combine(Destination, relative);
+		}
+
+		public IDictionary GetConfig()
+		{
+			Settings settings = new Settings("", mSettingsPath);
+			Hashtable config = new Hashtable();
+			foreach (string key in sConfigKeys)
+			{
+				string value = settings.GetSettingStr("ProviderSettings", key, null);
+				if (value != null)
+					config[key] = value;
+			}
+			return config;
+		}
+
+		public Stream GetImageStream() { return DrawImage(false); }
+		public Stream GetGrayImageStream() { return DrawImage(true); }
+
+		// A drive with a lamp: green while the destination is there (gray image: destination away).
+		static Stream DrawImage(bool gray)
+		{
+			using (Bitmap bitmap = new Bitmap(32, 32))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.Transparent);
+					g.FillRectangle(new SolidBrush(gray ? Color.Silver : Color.SteelBlue), 2, 9, 28, 14);
+					g.DrawRectangle(new Pen(gray ? Color.Gray : Color.Navy), 2, 9, 27, 13);
+					g.FillEllipse(new SolidBrush(gray ? Color.DarkGray : Color.LimeGreen), 23, 17, 4, 4);
+				}
+				MemoryStream stream = new MemoryStream();
+				bitmap.Save(stream, ImageFormat.Png);
+				stream.Position = 0;
+				return stream;
+			}
+		}
+
+		// Only checks the old password against the one kept (DPAPI-protected) in the plan; the caller stores the new one.
+		public void ChangePassword(string oldPassword, string newPassword)
+		{
+			string stored = new Settings("", mSettingsPath).GetSettingStr("ProviderSettings", "encryption_password", "");
+			string current = "";
+			if (stored.Length > 0)
+			{
+				try
+				{
+					byte[] data = ProtectedData.Unprotect(Convert.FromBase64String(stored), Encoding.UTF8.GetBytes("Galvilix.BMU.Configuration"), DataProtectionScope.LocalMachine);
+					current = Encoding.UTF8.GetString(data);
+				}
+				catch (Exception e)
+				{
+					throw new PasswordException("The plan's password cannot be read: " + e.Message);
+				}
+			}
+			if (current != (oldPassword ?? ""))
+				throw new PasswordException("The old password is not correct.");
+			if (String.IsNullOrEmpty(newPassword))
+				throw new PasswordException("The new password is empty.");
+		}
+
+		public void MarkPurgeable(FileInstance instance)
+		{
+			lock (mPurgeable)
+				if (!mPurgeable.Contains(instance.Name))
+					mPurgeable.Add(instance.Name);
+		}
+
+		// Deletes the stored copies of the files marked purgeable.
+		public void Cleanup()
+		{
+			string[] names;
+			lock (mPurgeable)
+			{
+				names = mPurgeable.ToArray();
+				mPurgeable.Clear();
+			}
+			foreach (string name in names)
+			{
+				string stored = StoredPath(name);
+				try
+				{
+					if (File.Exists(stored))
+						File.Delete(stored);
+					DBG.INFO("Purged " + stored);
+				}
+				catch (Exception e)
+				{
+					DBG.ERROR("Could not purge " + stored + ": " + e.Message);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,151 @@
+// Stand-in for the maker's Galvilix.Utility library (not available here), written from the program's calls.
+using System;
+using System.Collections;
+using System.Configuration;
+using System.IO;
+using System.Text;
+using ICSharpCode.SharpZipLib.BZip2;
+
+namespace Galvilix.Utility
+{
+	public class DriveInfo
+	{
+		public enum DeviceType { Unknown, Removable, Local, Network, CDRom, Ram }
+
+		readonly System.IO.DriveInfo mDrive;
+
+		public DriveInfo(string rootPath) { mDrive = new System.IO.DriveInfo(rootPath); }
+
+		public string Name { get { return mDrive.Name; } }
+
+		public DeviceType DriveType
+		{
+			get
+			{
+				switch (mDrive.DriveType)
+				{
+					case System.IO.DriveType.Removable: return DeviceType.Removable;
+					case System.IO.DriveType.Fixed: return DeviceType.Local;
+					case System.IO.DriveType.Network: return DeviceType.Network;
+					case System.IO.DriveType.CDRom: return DeviceType.CDRom;
+					case System.IO.DriveType.Ram: return DeviceType.Ram;
+					default: return DeviceType.Unknown;
+				}
+			}
+		}
+	}
+
+	public static class OLUtility
+	{
+		/// <summary>An iPod keeps its library in the folder iPod_Control at the drive's root.</summary>
+		public static bool IsIPod(string driveName)
+		{
+			return Directory.Exists(Path.Combine(driveName, "iPod_Control"));
+		}
+	}
+
+	public static class RssFileMaker
+	{
+		/// <summary>Writes an empty RSS feed into the data folder when there is none yet.</summary>
+		public static void CreateRssDummmyFile()
+		{
+			string path = ConfigManager.Instance.AppDataPath("Gartelix.rss");
+			if (!File.Exists(path))
+				File.WriteAllText(path, "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Gartelix</title><link>file://" + path + "</link><description /></channel></rss>");
+		}
+	}
+
+	public static class CheapHelp
+	{
+		public static string GetHelpFileName() { return "help.html"; }
+
+		public static void ShowHelp(string path) { InternetBrowser.LaunchBrowser(path); }
+
+		public static void ShowHelp(string path, string topic) { InternetBrowser.LaunchBrowser(path + "#" + topic); }
+	}
+
+	public static class Kompressor
+	{
+		/// <summary>Compresses a file with BZip2 into a new temporary file and returns its name.</summary>
+		public static string CompressFile(string path)
+		{
+			string target = Path.GetTempFileName();
+			using (Stream input = File.OpenRead(path))
+			using (Stream output = File.Create(target))
+				BZip2.Compress(input, output, true, 9);
+			return target;
+		}
+	}
+
+	/// <summary>A report of text parts; Submit delivers it to the folder named in the setting ErrorReport.Outbox.</summary>
+	public class ErrorReport
+	{
+		readonly StringBuilder mText = new StringBuilder();
+
+		public void AddInfo(string title, string text)
+		{
+			mText.AppendFormat("===== {0} =====\r\n{1}\r\n", title, text);
+		}
+
+		public void Submit()
+		{
+			string outbox = ConfigurationManager.AppSettings["ErrorReport.Outbox"];
+			File.WriteAllText(Path.Combine(outbox, "report-" + DateTime.Now.Ticks + ".txt"), ToString());
+		}
+
+		public override string ToString() { return mText.ToString(); }
+	}
+
+	public class UpdateVersionItem
+	{
+		public string URL { get; set; }
+	}
+
+	public class UpdateManager
+	{
+		public UpdateVersionItem UpdateVersion { get { throw new NotImplementedException("issue 5"); } }
+		public bool HasUpdates() { throw new NotImplementedException("issue 5"); }
+	}
+
+	public class eSellerateException : Exception
+	{
+		public eSellerateException(string message) : base(message) { }
+	}
+
+	/// <summary>Licence server stand-in: no serial number is ever valid here, and a purchase never completes.</summary>
+	public static class eSellerateHelper
+	{
+		public static bool ValidateSerialNumber(string serial, string name, string company, string pubKey)
+		{
+			DBG.INFO("Serial number refused: the licence server can't be reached");
+			return false;
+		}
+
+		public static string Purchase(string publisherId, string eSellerId, string previewId, string errorUrl, string openingTitle, string openingText, string trackingId, string affiliateId, string couponId, string activationId)
+		{
+			DBG.INFO("Purchase not completed: the billing service can't be reached");
+			return String.Empty;
+		}
+	}
+
+	/// <summary>Billing stand-in: sends the buyer to the purchase page named in the product's settings, if any; never paid.</summary>
+	public class PurchaseManager
+	{
+		readonly string mSettingsFile, mSection, mUrlKey;
+
+		public PurchaseManager(string product, string settingsFile, string section, string urlKey, string productTypeKey, string oemKey, string regionKey)
+		{
+			mSettingsFile = settingsFile;
+			mSection = section;
+			mUrlKey = urlKey;
+		}
+
+		public bool DoRedirectPurchase()
+		{
+			string url = new XMLSettings.Settings("", ConfigManager.Instance.PathToConfig(mSettingsFile)).GetSettingStr(mSection, mUrlKey, String.Empty);
+			if (url.Length > 0)
+				InternetBrowser.LaunchBrowser(url);
+			return false;
+		}
+	}
+}
