@@ -92,11 +92,4 @@ namespace Galvilix.DataClad.UI
 				e.Graphics.FillRectangle(brush, ClientRectangle);
 		}
 	}
-
-	public class ChangePasswordDialog : Form
-	{
-		public ChangePasswordDialog() { throw new NotImplementedException("issue 4"); }
-		public TextBox OldPassword { get { return null; } }
-		public TextBox NewPassword { get { return null; } }
-	}
 }
