@@ -2036,8 +2036,6 @@ namespace Galvilix.BMU.Tools
 				DoSuspendBackups();
 			else
 				DoResumeBackups();
-			
-			this.mSuspendBackupsMenuItem.Checked = !this.mSuspendBackupsMenuItem.Checked;
 		}
 
 		private void mExitMenuItem_Click(object sender, System.EventArgs e)

@@ -49,6 +49,34 @@ namespace GalleVia.Tests
 			Assert.Fail("Timed out waiting for " + what);
 		}
 
+		/// <summary>When a window that matches opens on the UI thread, hands it to answer (which closes it).</summary>
+		public static void Answer(Func<Form, bool> match, Action<Form> answer)
+		{
+			Ui(delegate()
+			{
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 300;
+				timer.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms)
+						if (f.Visible && match(f))
+						{
+							timer.Dispose();
+							answer(f);
+							return;
+						}
+				};
+				timer.Start();
+			});
+		}
+
+		public static void AnswerMessageBox(DialogResult result)
+		{
+			Answer(f => f.GetType().FullName.Contains("MessageBox"), f => f.DialogResult = result);
+		}
+
+		public static string BrowserLog { get { return Path.Combine(Path.GetTempPath(), "gallevia-browser.txt"); } }
+
 		public static object Field(object o, string name)
 		{
 			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
