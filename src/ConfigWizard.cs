@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using Galvilix.DataClad;
 using Galvilix.DataClad.DataAccess;
+using Galvilix.Utility;
 
 namespace Galvilix.BMU.Configuration
 {
@@ -21,29 +25,57 @@ namespace Galvilix.BMU.Configuration
 		}
 	}
 
+	// The wizards change the rules and args handed in only when the user finishes them. The onCreated handler is
+	// not called here: the shell calls it itself once it has created the plan's file and saved its rules.
 	public static class ConfigWizard
 	{
+		public const string LocalDiskProvider = "Galvilix.LocalDisk", PhotoProvider = "Galvilix.Shutterfly";
+		public const string LocalDiskTypeID = "7C2E51A4-0B6D-4F38-9A17-3E5D8C4B2F60", PhotoTypeID = "B41F7D09-5E2A-4C86-8D3B-6A9E0C1F7245";
+
 		public static bool RunConfigWizard(ProcessingRules rules, Hashtable args, bool firstTime, bool showAllApps, ConfigWizardProviderCreatedEventHandler onCreated)
 		{
-			throw new NotImplementedException("issue 4");
+			return Run(rules, args, false);
 		}
 
 		public static bool RunConfigPhotoWizard(ProcessingRules rules, Hashtable args, ConfigWizardProviderCreatedEventHandler onCreated)
 		{
-			throw new NotImplementedException("issue 4");
+			return Run(rules, args, true);
+		}
+
+		static bool Run(ProcessingRules rules, Hashtable args, bool photos)
+		{
+			using (ConfigWizardForm form = new ConfigWizardForm(rules, args, photos))
+				return form.ShowDialog() == DialogResult.OK;
 		}
 	}
 
 	public static class ConfigLogic
 	{
+		static readonly string[,] sInstanceEntries = {
+			{ "Instance", "Name", "provider_name" }, { "Instance", "User Name", "provider_instance_name" },
+			{ "Instance", "ProviderTypeID", "provider_type_id" }, { "Instance", "DefaultRule", "default_rule_id" },
+			{ "ProviderSettings", "dest", "dest" }, { "ProviderSettings", "secure", "secure" } };
+
+		// Writes instances/<new id>.xml from what the wizard put in args.
 		public static string CreateInstance(Hashtable args)
 		{
-			throw new NotImplementedException("issue 4");
+			string id = Guid.NewGuid().ToString().ToUpper();
+			Directory.CreateDirectory(ConfigManager.Instance.InstanceDir);
+			XMLSettings.Settings settings = new XMLSettings.Settings("", Path.Combine(ConfigManager.Instance.InstanceDir, id + ".xml"));
+			settings.SaveSettingStr("Instance", "ID", id);
+			for (int i = 0; i < sInstanceEntries.GetLength(0); i++)
+				if (args[sInstanceEntries[i, 2]] != null)
+					settings.SaveSettingStr(sInstanceEntries[i, 0], sInstanceEntries[i, 1], args[sInstanceEntries[i, 2]].ToString());
+			return id;
 		}
 
 		public static void DeleteRules(ProcessingRules rules, string providerInstanceId)
 		{
-			throw new NotImplementedException("issue 4");
+			Guid id = new Guid(providerInstanceId), owner;
+			foreach (ProcessingRules.ProcessingRuleRow rule in rules.ProcessingRule)
+				if (Guid.TryParse(rule.ProviderID, out owner) && owner == id)
+					rule.Delete();
+			ProcessingRulesHelper.ClearFilteredRuleCache();
 		}
 	}
 }
