@@ -395,6 +395,7 @@ namespace GalleVia.Tests
 					Setting(photos.File, "Instance", "User Name"), Setting(photos.File, "ProviderSettings", "dest"), Setting(photos.File, "ProviderSettings", "secure") });
 				Assert.Equal("Holiday photos", s.Shell.EngineController.GetMessageSinkControllerById(new Guid(photos.Id)).GetName());
 				Assert.Equal("Documents", Setting(docs.File, "Instance", "User Name"));
+				File.Delete(Path.Combine(Path.GetTempPath(), Path.GetFileName(photos.File)));
 			}
 		}
 
