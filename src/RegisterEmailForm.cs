@@ -1,15 +1,61 @@
 using System;
+using System.Drawing;
+using System.Reflection;
+using System.Resources;
 using System.Windows.Forms;
 
 namespace Galvilix.BMU.Tools
 {
+	// Asks for the serial number, the e-mail address, the kind of use and whether to hear of updates; OK only with a serial.
 	public class RegisterEmailForm : Form
 	{
-		public RegisterEmailForm(string pubKey) { throw new NotImplementedException("issue 5"); }
-		public string SerialNumber { get { throw new NotImplementedException("issue 5"); } }
-		public string Email { get { throw new NotImplementedException("issue 5"); } }
-		public bool PersonalUseChecked { get { throw new NotImplementedException("issue 5"); } }
-		public bool BusinessUseChecked { get { throw new NotImplementedException("issue 5"); } }
-		public bool UpdateChecked { get { throw new NotImplementedException("issue 5"); } }
+		readonly TextBox mSerialText = new TextBox(), mEmailText = new TextBox();
+		readonly CheckBox mPersonalCheck = new CheckBox(), mBusinessCheck = new CheckBox(), mUpdateCheck = new CheckBox();
+		readonly Button mOkButton = new Button();
+
+		public RegisterEmailForm(string pubKey)
+		{
+			ResourceManager strings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", Assembly.GetExecutingAssembly());
+			Text = strings.GetString("RegistrationTitle.Text");
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MaximizeBox = false;
+			MinimizeBox = false;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.CenterScreen;
+			ClientSize = new Size(360, 250);
+			Label welcome = new Label(), serial = new Label(), email = new Label();
+			welcome.SetBounds(12, 12, 336, 32);
+			welcome.Text = strings.GetString("RegistrationWelcome.Text");
+			serial.SetBounds(12, 48, 336, 16);
+			serial.Text = strings.GetString("EnterProductKeyDesc.Text");
+			mSerialText.SetBounds(12, 66, 336, 20);
+			mSerialText.TextChanged += delegate { mOkButton.Enabled = SerialNumber.Length > 0; };
+			email.SetBounds(12, 96, 336, 16);
+			email.Text = strings.GetString("ProvideEmailAddr.Text");
+			mEmailText.SetBounds(12, 114, 336, 20);
+			mPersonalCheck.SetBounds(12, 144, 160, 20);
+			mPersonalCheck.Text = strings.GetString("PersonalUse.Text");
+			mBusinessCheck.SetBounds(180, 144, 168, 20);
+			mBusinessCheck.Text = strings.GetString("BusinessUse.Text");
+			mUpdateCheck.SetBounds(12, 170, 336, 20);
+			mUpdateCheck.Text = strings.GetString("StayInformed.Text");
+			mOkButton.SetBounds(184, 212, 80, 26);
+			mOkButton.Text = "OK";
+			mOkButton.DialogResult = DialogResult.OK;
+			mOkButton.Enabled = false;
+			Button cancel = new Button();
+			cancel.SetBounds(268, 212, 80, 26);
+			cancel.Text = "Cancel";
+			cancel.DialogResult = DialogResult.Cancel;
+			Controls.AddRange(new Control[] { welcome, serial, mSerialText, email, mEmailText, mPersonalCheck, mBusinessCheck, mUpdateCheck, mOkButton, cancel });
+			AcceptButton = mOkButton;
+			CancelButton = cancel;
+		}
+
+		public string SerialNumber { get { return mSerialText.Text.Trim(); } }
+		public string Email { get { return mEmailText.Text.Trim(); } }
+		public bool PersonalUseChecked { get { return mPersonalCheck.Checked; } }
+		public bool BusinessUseChecked { get { return mBusinessCheck.Checked; } }
+		public bool UpdateChecked { get { return mUpdateCheck.Checked; } }
 	}
 }

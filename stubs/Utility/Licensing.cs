@@ -1,5 +1,10 @@
 // Stand-in for the maker's Galvilix.Utility library (not available here), written from the program's calls.
 using System;
+using System.Configuration;
+using System.Net;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Xml;
 
 namespace Galvilix.Utility
 {
@@ -8,10 +13,36 @@ namespace Galvilix.Utility
 		public string URL { get; set; }
 	}
 
+	// Update server stand-in: reads <update version="…" url="…"/> from the address in the setting UpdateInfo.Url
+	// (a URL, or a path in the install folder) and compares that version with the version of the program that asks.
 	public class UpdateManager
 	{
-		public UpdateVersionItem UpdateVersion { get { throw new NotImplementedException("issue 5"); } }
-		public bool HasUpdates() { throw new NotImplementedException("issue 5"); }
+		readonly Version mProgramVersion;
+		UpdateVersionItem mUpdateVersion;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public UpdateManager()
+		{
+			mProgramVersion = Assembly.GetCallingAssembly().GetName().Version;
+		}
+
+		public UpdateVersionItem UpdateVersion { get { return mUpdateVersion; } }
+
+		public bool HasUpdates()
+		{
+			string address = ConfigurationManager.AppSettings["UpdateInfo.Url"];
+			Uri uri;
+			if (!Uri.TryCreate(address, UriKind.Absolute, out uri))
+				uri = new Uri(ConfigManager.Instance.PathToConfig(address));
+			XmlDocument info = new XmlDocument();
+			using (WebClient client = new WebClient())
+				info.LoadXml(client.DownloadString(uri));
+			mUpdateVersion = new UpdateVersionItem();
+			mUpdateVersion.URL = info.DocumentElement.GetAttribute("url");
+			Version version = new Version(info.DocumentElement.GetAttribute("version"));
+			DBG.INFO("Update information from " + uri + ": version " + version + " at " + mUpdateVersion.URL + ", program version " + mProgramVersion);
+			return version > mProgramVersion;
+		}
 	}
 
 	public class eSellerateException : Exception
