@@ -2232,10 +2232,10 @@ namespace Galvilix.BMU.Tools
 			//Otherwise, don't take any action and don't continue with backup. 
 			Galvilix.Utility.DBG.INFO("BMUMonitorShell::HandleOutOfSpaceError called.");
 			OutOfSpaceForm outOfSpace = new OutOfSpaceForm();
-			SetOpenModalForm(outOfSpace, String.Empty);
 			try
 			{
 				ShowBackupMonitor();
+				SetOpenModalForm(outOfSpace, String.Empty);
 				IMessageSinkController msc = this.EngineController.GetMessageSinkControllerById(providerId);
 				string providerSettingsFile = msc.PathToSettings();
 				if (Galvilix.DataClad.Utility.MIBSupport.IsProviderMIB(providerSettingsFile))

@@ -912,12 +912,11 @@ namespace Galvilix.BMU.Tools {
 				mFreeSpaceLabel.ForeColor				= fgColor;
 
 				// File error message
+				mFileErrorLinkLabel.Visible		= fileErrorCount > 0;
 				if (fileErrorCount > 0)
 					mFileErrorLinkLabel.Text		= string.Format(resourcesFormStrings.GetString("HadErrors.Text"), fileErrorCount, fileErrorCount == 1
 						? resourcesFormStrings.GetString("File.Text") 
 						: resourcesFormStrings.GetString("Files.Text"));
-				else
-					mFileErrorLinkLabel.Visible		= false;
 
 			}
 			catch (ObjectDisposedException) {

@@ -3,15 +3,18 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Remoting;
+using System.Text.RegularExpressions;
 using System.Threading;
+using Galvilix.DataClad.DataAccess;
 using Galvilix.DataClad.Providers;
 using Galvilix.DataClad.Utility;
 using Galvilix.Utility;
-using XMLSettings;
+using Mono.Unix.Native;
 
 namespace Galvilix.DataClad
 {
@@ -93,8 +96,10 @@ namespace Galvilix.DataClad
 		readonly EventList<MessageSinksChangedHandler> mAdded = new EventList<MessageSinksChangedHandler>();
 		readonly EventList<MessageSinksChangedHandler> mDeleted = new EventList<MessageSinksChangedHandler>();
 		internal readonly EventQueue Events = new EventQueue("Engine events");
+		readonly AutoResetEvent mWake = new AutoResetEvent(false);
 		StatusCode mStatus = StatusCode.Disconnected;
 		Timer mWatch;
+		volatile bool mStopped;
 
 		public LocalEngineController(string instanceDir)
 		{
@@ -120,6 +125,28 @@ namespace Galvilix.DataClad
 				DBG.WARNING("No plans: the folder " + mInstanceDir + " does not exist");
 			SetStatus(StatusCode.Idle);
 			mWatch = new Timer(state => Watch(), null, 0, 5000);
+			new Thread(Work) { IsBackground = true, Name = "Engine passes" }.Start();
+		}
+
+		// The engine's own thread: a pass for each plan that asked for one, and for every plan once a minute.
+		void Work()
+		{
+			while (true)
+			{
+				bool periodic = !mWake.WaitOne(60000);
+				if (mStopped)
+					return;
+				foreach (LocalMessageSinkController sink in Sinks())
+					if (GetStatus() != StatusCode.Paused && (sink.TakeRequest() || periodic))
+						try { sink.Pass(); }
+						catch (Exception e) { DBG.ERROR("The pass of plan " + sink.GetMessageSinkId() + " failed: " + e); }
+			}
+		}
+
+		internal void RequestPass(LocalMessageSinkController sink)
+		{
+			sink.Request();
+			mWake.Set();
 		}
 
 		void Watch()
@@ -136,7 +163,7 @@ namespace Galvilix.DataClad
 		void Load(string file, bool announce)
 		{
 			Guid id;
-			string text = new Settings("", file).GetSettingStr("Instance", "ID", "");
+			string text = PlanFile.Get(file, "Instance", "ID", "");
 			if (!Guid.TryParse(text, out id))
 			{
 				DBG.ERROR("Plan " + file + " has no valid Instance/ID (\"" + text + "\"); skipped");
@@ -146,6 +173,7 @@ namespace Galvilix.DataClad
 			if (sink != null)
 			{
 				sink.Load(file);
+				RequestPass(sink);
 				return;
 			}
 			sink = new LocalMessageSinkController(this, id, file);
@@ -155,6 +183,7 @@ namespace Galvilix.DataClad
 			DBG.INFO("Loaded plan " + id + " \"" + sink.GetName() + "\" from " + file);
 			if (announce)
 				mAdded.Raise(Events, this, new MessageSinksChangedEventArgs(id));
+			RequestPass(sink);
 		}
 
 		public IMessageSinkController[] EnumMessageSinkControllers() { return Sinks(); }
@@ -184,7 +213,7 @@ namespace Galvilix.DataClad
 				foreach (string candidate in Directory.GetFiles(mInstanceDir, "*.xml"))
 				{
 					Guid found;
-					if (Guid.TryParse(new Settings("", candidate).GetSettingStr("Instance", "ID", ""), out found) && found == id)
+					if (Guid.TryParse(PlanFile.Get(candidate, "Instance", "ID", ""), out found) && found == id)
 						file = candidate;
 				}
 			if (!File.Exists(file))
@@ -215,15 +244,38 @@ namespace Galvilix.DataClad
 		{
 			SetStatus(StatusCode.Idle);
 			foreach (LocalMessageSinkController sink in Sinks())
+			{
 				sink.SetEnginePaused(false);
+				RequestPass(sink);
+			}
 		}
 
-		public void VerifyAllMessageSinks() { throw new NotImplementedException("issue 4"); }
+		// A pass compares each destination with its sources and copies what is missing there.
+		public void VerifyAllMessageSinks()
+		{
+			foreach (LocalMessageSinkController sink in Sinks())
+				RequestPass(sink);
+		}
 
-		public void HandleDeviceEvent(Galvilix.Interop.DeviceEventArgs e) { throw new NotImplementedException("issue 8"); }
+		// A drive arrived: the plans whose destination lies on it (all plans where paths carry no drive letter) are
+		// checked again and get a pass when their destination is there.
+		public void HandleDeviceEvent(Galvilix.Interop.DeviceEventArgs e)
+		{
+			foreach (LocalMessageSinkController sink in Sinks())
+			{
+				string dest = sink.Destination;
+				if (Path.VolumeSeparatorChar != Path.DirectorySeparatorChar && !dest.StartsWith(e.DriveLetter + ":", StringComparison.OrdinalIgnoreCase))
+					continue;
+				sink.CheckDestination();
+				if (dest.Length > 0 && Directory.Exists(dest))
+					RequestPass(sink);
+			}
+		}
 
 		public void Dispose()
 		{
+			mStopped = true;
+			mWake.Set();
 			if (mWatch != null)
 				mWatch.Dispose();
 			foreach (LocalMessageSinkController sink in Sinks())
@@ -250,6 +302,8 @@ namespace Galvilix.DataClad
 		FolderBackupProvider mProvider;
 		StatusCode mStatus = StatusCode.Idle | StatusCode.IdleMask;
 		bool mEnginePaused;
+		volatile bool mGone;
+		int mRequested;
 		bool? mDestinationAvailable;
 		int mStoredCount;
 		ulong mStoredBytes;
@@ -267,13 +321,13 @@ namespace Galvilix.DataClad
 
 		internal void Load(string settingsPath)
 		{
-			Settings settings = new Settings("", settingsPath);
+			string type = PlanFile.Get(settingsPath, "Instance", "Name", ""), name = PlanFile.Get(settingsPath, "Instance", "User Name", type);
 			lock (mLock)
 			{
-				mProviderType = settings.GetSettingStr("Instance", "Name", "");
-				mName = settings.GetSettingStr("Instance", "User Name", mProviderType);
+				mProviderType = type;
+				mName = name;
 				if (mProvider == null || mPath != settingsPath)
-					mProvider = new FolderBackupProvider(settingsPath);
+					mProvider = new FolderBackupProvider(settingsPath, mId);
 				mPath = settingsPath;
 				mMeasured = DateTime.MinValue;
 			}
@@ -307,7 +361,7 @@ namespace Galvilix.DataClad
 		public IProvider GetProvider() { lock (mLock) return mProvider; }
 		public string GetCurrentProgress() { lock (mLock) return mProgress; }
 
-		string Destination { get { return ((FolderBackupProvider)GetProvider()).Destination; } }
+		internal string Destination { get { return ((FolderBackupProvider)GetProvider()).Destination; } }
 
 		// While the engine is paused every plan shows Paused, keeping its error and intervention marks.
 		public StatusCode GetStatus()
@@ -331,7 +385,7 @@ namespace Galvilix.DataClad
 
 		internal void SetEnginePaused(bool paused) { ChangeStatus(() => mEnginePaused = paused); }
 
-		// Ends a pause of this plan (one that waited on the user); the engine's own pause stays.
+		// Ends a pause of this plan (one that waited on the user, whose tasks are then done); the engine's own pause stays.
 		public void Resume()
 		{
 			ChangeStatus(() =>
@@ -339,6 +393,9 @@ namespace Galvilix.DataClad
 				if ((mStatus & StatusCode.PausedMask) != 0)
 					mStatus = StatusCode.Idle | StatusCode.IdleMask;
 			});
+			foreach (IUserInterventionTask task in mHud.GetUserInterventionTasks())
+				mHud.RemoveUserInterventionTask(task);
+			mEngine.RequestPass(this);
 		}
 
 		public QueueStats GetPendingQueueStats()
@@ -414,21 +471,11 @@ namespace Galvilix.DataClad
 			}
 		}
 
-		// Free bytes on the volume that holds path (the mount with the longest matching root).
+		// Free bytes for a user on the volume that holds path.
 		internal static ulong FreeBytes(string path)
 		{
-			string full = Path.GetFullPath(path);
-			StringComparison comparison = Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
-			System.IO.DriveInfo best = null;
-			foreach (System.IO.DriveInfo drive in System.IO.DriveInfo.GetDrives())
-			{
-				string root = drive.Name.TrimEnd('/', '\\');
-				bool holds = root.Length == 0 || full.Equals(root, comparison) || full.StartsWith(root + Path.DirectorySeparatorChar, comparison);
-				if (holds && (best == null || drive.Name.Length > best.Name.Length))
-					best = drive;
-			}
-			try { return best == null ? 0 : (ulong)best.AvailableFreeSpace; }
-			catch (IOException) { return 0; }
+			Statvfs stat;
+			return Syscall.statvfs(path, out stat) == 0 ? stat.f_bavail * stat.f_frsize : 0;
 		}
 
 		internal void CheckDestination()
@@ -444,6 +491,8 @@ namespace Galvilix.DataClad
 			}
 			DBG.INFO("Plan " + mId + ": destination " + dest + (available ? " is available" : " is not available"));
 			mDestinationStatus.Raise(mEngine.Events, this, DestinationArgs(available));
+			if (available)
+				mEngine.RequestPass(this);
 		}
 
 		static NotifyDestinationStatusEventArgs DestinationArgs(bool available)
@@ -451,8 +500,239 @@ namespace Galvilix.DataClad
 			return new NotifyDestinationStatusEventArgs(available ? NotifyDestinationStatusEventArgs.State.Available : NotifyDestinationStatusEventArgs.State.NotAvailable);
 		}
 
+		internal void Request() { Interlocked.Exchange(ref mRequested, 1); }
+		internal bool TakeRequest() { return Interlocked.Exchange(ref mRequested, 0) == 1; }
+
+		bool Halted() { lock (mLock) return mGone || mEnginePaused || (mStatus & StatusCode.PausedMask) != 0; }
+
+		void SetState(StatusCode status, string progress) { ChangeStatus(() => { mStatus = status; mProgress = progress; }); }
+
+		// One backup pass: copies into the destination the files the plan's rules name that are new or changed
+		// since their stored copy (or since their copy was purged). Status: InProgress|CatchingUp|CheckingMask while
+		// it looks, InProgress|Processing|TransferringMask per file, Idle|RunningMask|CompleteMask once files were
+		// copied, then Idle|IdleMask (Paused|PausedMask|ErrDestSpaceFull|UIRMask when the destination is full).
+		internal void Pass()
+		{
+			FolderBackupProvider provider = (FolderBackupProvider)GetProvider();
+			string dest = provider.Destination;
+			if (dest.Length == 0 || !Directory.Exists(dest) || Halted())
+				return;
+			SqlManifest manifest = provider.Manifest;
+			List<FileInfo> files = Changed(provider, manifest.PurgedFiles());
+			lock (mQueue)
+				foreach (FileInfo file in files)
+					mQueue.Add(new QueueElement(file.FullName, file.Length, null));
+			int copied = 0;
+			bool halted = false, full = false;
+			FileInfo noRoom = null;
+			foreach (FileInfo file in files)
+			{
+				if (halted = Halted())
+					break;
+				SetState(StatusCode.InProgress | StatusCode.Processing | StatusCode.TransferringMask, file.FullName);
+				mBegin.Raise(mEngine.Events, this, new ProcessingEventArgs(file.FullName, ResultCode.Success));
+				ResultCode result = Copy(provider, manifest, file, ref full);
+				lock (mQueue)
+					mQueue.RemoveAt(0);
+				mFinish.Raise(mEngine.Events, this, new ProcessingEventArgs(file.FullName, result));
+				if (result == ResultCode.Success)
+					copied++;
+				if (full)
+				{
+					noRoom = file;
+					break;
+				}
+			}
+			lock (mQueue)
+				mQueue.Clear();
+			if (!halted)
+				manifest.MarkDeleted();
+			if (copied > 0)
+			{
+				PlanFile.Set(PathToSettings(), "Instance", "LastUpdateTime", DateTime.Now.ToString(CultureInfo.InvariantCulture));
+				SetState(StatusCode.Idle | StatusCode.RunningMask | StatusCode.CompleteMask, "");
+			}
+			if (noRoom != null)
+				OutOfSpace(noRoom);
+			else
+				SetState(StatusCode.Idle | StatusCode.IdleMask, "");
+		}
+
+		// The files the enabled Include rules name, less those of Exclude rules, the blacklist, the destination and
+		// the app data folder, that are new or changed.
+		List<FileInfo> Changed(FolderBackupProvider provider, Dictionary<string, long> purged)
+		{
+			ProcessingRules all = new ProcessingRules();
+			string rulesPath = ProcessingRulesManager.PathToRules ?? ConfigManager.Instance.AppDataPath("BackupRules.xml");
+			if (File.Exists(rulesPath))
+				all.ReadXml(rulesPath);
+			ProcessingRules rules = ProcessingRulesHelper.FilterByProviderID(all, mId.ToString(), false);
+			ProcessingRulesHelper.ReplaceVirtualDirsWithRealOnes(rules);
+			string[] skip = { provider.Destination, Path.GetDirectoryName(ConfigManager.Instance.AppDataPath("BackupRules.xml")) };
+			SortedDictionary<string, FileInfo> found = new SortedDictionary<string, FileInfo>(StringComparer.Ordinal);
+			List<ProcessingRules.ProcessingRuleRow> excludes = new List<ProcessingRules.ProcessingRuleRow>();
+			foreach (ProcessingRules.ProcessingRuleRow rule in rules.ProcessingRule)
+				if (String.Equals(rule.Action, "Exclude", StringComparison.OrdinalIgnoreCase))
+					excludes.Add(rule);
+				else
+					foreach (ProcessingRules.PathRow path in rule.GetPathRows())
+					{
+						SetState(StatusCode.InProgress | StatusCode.CatchingUp | StatusCode.CheckingMask, "Scanning " + path.Path_text);
+						Collect(path.Path_text, ProcessingRulesHelper.GetFilters(rule), skip, found);
+					}
+			List<string> blacklist = new List<string>();
+			string blacklistPath = ConfigManager.Instance.PathToConfig("config/blacklist.txt");
+			if (File.Exists(blacklistPath))
+				foreach (string line in File.ReadAllLines(blacklistPath))
+					if (line.Trim().Length > 0 && !line.StartsWith("#"))
+						blacklist.Add(line.Trim());
+			List<FileInfo> changed = new List<FileInfo>();
+			foreach (FileInfo file in found.Values)
+			{
+				if (blacklist.Exists(name => Glob(name, file.Name)) || excludes.Exists(rule => Excludes(rule, file)))
+					continue;
+				FileInfo copy = new FileInfo(provider.StoredPath(file.FullName));
+				long purgedAt;
+				bool same = copy.Exists && copy.Length == file.Length && Math.Abs((copy.LastWriteTimeUtc - file.LastWriteTimeUtc).Ticks) < TimeSpan.TicksPerMillisecond;
+				if (!same && !(purged.TryGetValue(file.FullName, out purgedAt) && file.LastWriteTimeUtc.ToFileTimeUtc() <= purgedAt))
+					changed.Add(file);
+			}
+			return changed;
+		}
+
+		static void Collect(string path, string[] masks, string[] skip, SortedDictionary<string, FileInfo> found)
+		{
+			if (Array.Exists(skip, dir => Under(path, dir)))
+				return;
+			if (File.Exists(path))
+			{
+				if (Matches(Path.GetFileName(path), masks))
+					found[path] = new FileInfo(path);
+				return;
+			}
+			if (!Directory.Exists(path))
+				return;
+			try
+			{
+				foreach (string file in Directory.GetFiles(path))
+					Collect(file, masks, skip, found);
+				foreach (string dir in Directory.GetDirectories(path))
+					Collect(dir, masks, skip, found);
+			}
+			catch (Exception e) when (e is UnauthorizedAccessException || e is IOException)
+			{
+				DBG.WARNING("Cannot look into " + path + ": " + e.Message);
+			}
+		}
+
+		// An Exclude rule without paths applies to the whole plan.
+		static bool Excludes(ProcessingRules.ProcessingRuleRow rule, FileInfo file)
+		{
+			ProcessingRules.PathRow[] paths = rule.GetPathRows();
+			return (paths.Length == 0 || Array.Exists(paths, path => Under(file.FullName, path.Path_text))) && Matches(file.Name, ProcessingRulesHelper.GetFilters(rule));
+		}
+
+		static bool Under(string path, string dir)
+		{
+			dir = dir.TrimEnd('/', '\\');
+			return dir.Length > 0 && (path == dir || path.StartsWith(dir + Path.DirectorySeparatorChar));
+		}
+
+		static bool Matches(string name, string[] masks) { return masks.Length == 0 || Array.Exists(masks, mask => Glob(mask, name)); }
+
+		static bool Glob(string mask, string name)
+		{
+			return Regex.IsMatch(name, "^" + Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
+		}
+
+		// Copies one file beside its stored copy and then puts it in place, so a failed copy keeps the old one.
+		// A file that cannot be copied is recorded in the plan's errors; full tells that the destination had no room.
+		ResultCode Copy(FolderBackupProvider provider, SqlManifest manifest, FileInfo file, ref bool full)
+		{
+			string dest = provider.Destination, stored = provider.StoredPath(file.FullName), temp = stored + ".partial";
+			bool reading = false;
+			ErrorDefinitions.FileErrorResultCode error;
+			Exception failure = null;
+			try
+			{
+				if (FreeBytes(dest) < (ulong)file.Length)
+					throw new IOException("There is no room for " + file.Length + " bytes in " + dest);
+				Directory.CreateDirectory(Path.GetDirectoryName(stored));
+				reading = true;
+				using (FileStream input = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				{
+					reading = false;
+					using (FileStream output = new FileStream(temp, FileMode.Create, FileAccess.Write))
+					{
+						byte[] buffer = new byte[65536];
+						long done = 0;
+						int n;
+						while ((n = Read(input, buffer, ref reading)) > 0)
+						{
+							output.Write(buffer, 0, n);
+							done += n;
+							mProgressed.Raise(mEngine.Events, this, new ProcessingProgressEventArgs(file.FullName, (int)Math.Min(100, done * 100 / Math.Max(1, file.Length))));
+						}
+					}
+				}
+				File.SetLastWriteTimeUtc(temp, file.LastWriteTimeUtc);
+				if (File.Exists(stored))
+					File.Delete(stored);
+				File.Move(temp, stored);
+				manifest.Stored(file.FullName, stored);
+				mErrors.Remove(file.FullName);
+				return ResultCode.Success;
+			}
+			catch (Exception e) when ((e is FileNotFoundException || e is DirectoryNotFoundException) && reading)
+			{
+				return ResultCode.Skipped;
+			}
+			catch (UnauthorizedAccessException e)
+			{
+				failure = e;
+				error = reading ? ErrorDefinitions.FileErrorResultCode.AccessDenied : ErrorDefinitions.FileErrorResultCode.WriteError;
+			}
+			catch (PathTooLongException e)
+			{
+				failure = e;
+				error = ErrorDefinitions.FileErrorResultCode.PathTooLong;
+			}
+			catch (IOException e)
+			{
+				failure = e;
+				full = !reading && FreeBytes(dest) < (ulong)file.Length;
+				error = reading ? ErrorDefinitions.FileErrorResultCode.ReadError : full ? ErrorDefinitions.FileErrorResultCode.DestinationFull : ErrorDefinitions.FileErrorResultCode.WriteError;
+			}
+			finally
+			{
+				if (File.Exists(temp))
+					File.Delete(temp);
+			}
+			DBG.WARNING("Plan " + mId + " could not back up " + file.FullName + ": " + failure.Message);
+			mErrors.Add(file.FullName, error, failure.Message);
+			return ResultCode.Failed;
+		}
+
+		static int Read(FileStream input, byte[] buffer, ref bool reading)
+		{
+			reading = true;
+			int n = input.Read(buffer, 0, buffer.Length);
+			reading = false;
+			return n;
+		}
+
+		// Pauses the plan until the user makes room (the program's out-of-space handling, from the panel or the balloon).
+		void OutOfSpace(FileInfo file)
+		{
+			mHud.AddUserInterventionTask(new OutOfSpaceUserInterventionTask((ulong)file.Length));
+			SetState(StatusCode.Paused | StatusCode.PausedMask | StatusCode.ErrDestSpaceFull | StatusCode.UIRMask, "");
+			mNotifyUser.Raise(mEngine.Events, this, new NotifyUserEventArgs(NotifyUserEventArgs.NotifyUserFlag.SilentClickOKActWithStatus, "The backup destination is full",
+				String.Format("There is no room for {0} at the destination of {1}. Click here to make room.", file.Name, GetName()), null));
+		}
+
 		public void Dispose()
 		{
+			mGone = true;
 			foreach (MarshalByRefObject published in new MarshalByRefObject[] { this, mHud, mProvider })
 				try { RemotingServices.Disconnect(published); }
 				catch (Exception e) { DBG.VERBOSE(e.Message); }

@@ -1,13 +1,14 @@
 // Stand-in for the maker's Galvilix.DataClad engine library (not available here), written from the program's calls.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Galvilix.DataClad.DataAccess;
 using Galvilix.Utility;
+using Microsoft.Samples.DPAPI;
 using XMLSettings;
 
 namespace Galvilix.DataClad.Providers
@@ -38,17 +39,26 @@ namespace Galvilix.DataClad.Providers
 		public State Status { get { return mStatus; } }
 	}
 
+	// The engine's threads use plan files one at a time: Mono refuses to write a file that another thread reads.
+	internal static class PlanFile
+	{
+		static readonly object sLock = new object();
+		internal static string Get(string path, string section, string key, string fallback) { lock (sLock) return new Settings("", path).GetSettingStr(section, key, fallback); }
+		internal static void Set(string path, string section, string key, string value) { lock (sLock) new Settings("", path).SaveSettingStr(section, key, value); }
+	}
+
 	// The engine's provider for a plan: copies kept in the folder ProviderSettings/dest, laid out like the sources
 	// (C:\a\b.txt is stored as <dest>/C/a/b.txt, /home/a.txt as <dest>/home/a.txt).
 	public class FolderBackupProvider : MarshalByRefObject, IBackupProvider
 	{
 		static readonly string[] sConfigKeys = { "dest", "secure", "user", "mib" };
 		readonly string mSettingsPath;
-		readonly List<string> mPurgeable = new List<string>();
+		readonly Guid mId;
 
-		public FolderBackupProvider(string settingsPath)
+		public FolderBackupProvider(string settingsPath, Guid id)
 		{
 			mSettingsPath = settingsPath;
+			mId = id;
 		}
 
 		public override object InitializeLifetimeService() { return null; }
@@ -57,7 +67,7 @@ namespace Galvilix.DataClad.Providers
 		{
 			get
 			{
-				string dest = new Settings("", mSettingsPath).GetSettingStr("ProviderSettings", "dest", "");
+				string dest = PlanFile.Get(mSettingsPath, "ProviderSettings", "dest", "");
 				return dest.Length == 0 ? "" : Path.GetFullPath(Path.Combine(ConfigManager.Instance.InstallDir, dest.Replace('\\', '/')));
 			}
 		}
@@ -70,11 +80,10 @@ namespace Galvilix.DataClad.Providers
 
 		public IDictionary GetConfig()
 		{
-			Settings settings = new Settings("", mSettingsPath);
 			Hashtable config = new Hashtable();
 			foreach (string key in sConfigKeys)
 			{
-				string value = settings.GetSettingStr("ProviderSettings", key, null);
+				string value = PlanFile.Get(mSettingsPath, "ProviderSettings", key, null);
 				if (value != null)
 					config[key] = value;
 			}
@@ -103,10 +112,10 @@ namespace Galvilix.DataClad.Providers
 			}
 		}
 
-		// Only checks the old password against the one kept (DPAPI-protected) in the plan; the caller stores the new one.
+		// Checks the old password against the one kept (DPAPI-protected) in the plan and keeps the new one there.
 		public void ChangePassword(string oldPassword, string newPassword)
 		{
-			string stored = new Settings("", mSettingsPath).GetSettingStr("ProviderSettings", "encryption_password", "");
+			string stored = PlanFile.Get(mSettingsPath, "ProviderSettings", "encryption_password", "");
 			string current = "";
 			if (stored.Length > 0)
 			{
@@ -124,38 +133,34 @@ namespace Galvilix.DataClad.Providers
 				throw new PasswordException("The old password is not correct.");
 			if (String.IsNullOrEmpty(newPassword))
 				throw new PasswordException("The new password is empty.");
+			PlanFile.Set(mSettingsPath, "ProviderSettings", "encryption_password", DataProtection.ProtectData(newPassword, "Galvilix.BMU.Configuration", 5));
+		}
+
+		internal SqlManifest Manifest
+		{
+			get { return new SqlManifest(Path.Combine(ConfigManager.Instance.InstanceDir, mId.ToString().ToUpperInvariant(), "manifest.db3")); }
 		}
 
 		public void MarkPurgeable(FileInstance instance)
 		{
-			lock (mPurgeable)
-				if (!mPurgeable.Contains(instance.Name))
-					mPurgeable.Add(instance.Name);
+			Manifest.MarkPurgeable(instance.Name);
 		}
 
-		// Deletes the stored copies of the files marked purgeable.
+		// Deletes from the destination the stored copies of the files marked purgeable.
 		public void Cleanup()
 		{
-			string[] names;
-			lock (mPurgeable)
-			{
-				names = mPurgeable.ToArray();
-				mPurgeable.Clear();
-			}
-			foreach (string name in names)
-			{
-				string stored = StoredPath(name);
+			SqlManifest manifest = Manifest;
+			foreach (string[] file in manifest.Purgeable())
 				try
 				{
-					if (File.Exists(stored))
-						File.Delete(stored);
-					DBG.INFO("Purged " + stored);
+					File.Delete(file[1]);
+					manifest.Purged(file[0]);
+					DBG.INFO("Purged " + file[1]);
 				}
-				catch (Exception e)
+				catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
 				{
-					DBG.ERROR("Could not purge " + stored + ": " + e.Message);
+					DBG.ERROR("Could not purge " + file[1] + ": " + e.Message);
 				}
-			}
 		}
 	}
 }
