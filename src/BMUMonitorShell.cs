@@ -1654,6 +1654,35 @@ namespace Galvilix.BMU.Tools
 			}
 		}
 
+		// The expired-trial alert was put off: the trial reminder (the expired balloon) comes back in five minutes.
+		public void DoRemindLater()
+		{
+			System.Windows.Forms.Timer reminder = new System.Windows.Forms.Timer(components);
+			reminder.Interval = 300000;
+			reminder.Tick += delegate(object sender, EventArgs e)
+			{
+				reminder.Dispose();
+				NotifyIfExpired();
+			};
+			reminder.Start();
+		}
+
+		// Opens the error log of the first plan that has file errors, as the plan panel's error link does.
+		public void ShowFirstErrorLog()
+		{
+			foreach (IMessageSinkController controller in EngineController.EnumMessageSinkControllers())
+			{
+				if (controller.GetFileErrorCount() > 0)
+				{
+					ErrorLogDlg logDlg = new ErrorLogDlg(this, controller.GetMessageSinkId().ToString(), controller.GetName());
+					SetOpenModalForm(logDlg, String.Empty);
+					logDlg.ShowDialog();
+					ResetOpenModalForm(logDlg);
+					return;
+				}
+			}
+		}
+
 		private void DefuseTimeBomb()
 		{
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo(ConfigurationSettings.AppSettings["CurrentUICulture"]);

@@ -66,9 +66,33 @@ namespace Galvilix.Interop
 			}
 		}
 
+		// The tick count of the program's own last keyboard (0x100-0x109) or mouse (0x200-0x20E) message; Mono has no
+		// system-wide input time. The first call installs a message filter on the calling (UI) thread; 0 until input.
 		public static bool GetLastInputInfo(out Win32LastInputInfo info)
 		{
-			throw new NotImplementedException("issue 8");
+			if (sInputFilter == null)
+			{
+				sInputFilter = new InputFilter();
+				Application.AddMessageFilter(sInputFilter);
+			}
+			info = new Win32LastInputInfo();
+			info.cbSize = (uint)Win32LastInputInfo.SizeOf;
+			info.dwTime = sInputFilter.LastInput;
+			return true;
+		}
+
+		static InputFilter sInputFilter;
+
+		sealed class InputFilter : IMessageFilter
+		{
+			public int LastInput;
+
+			public bool PreFilterMessage(ref Message m)
+			{
+				if ((m.Msg >= 0x100 && m.Msg <= 0x109) || (m.Msg >= 0x200 && m.Msg <= 0x20E))
+					LastInput = Environment.TickCount;
+				return false;
+			}
 		}
 	}
 
