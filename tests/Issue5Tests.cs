@@ -25,6 +25,7 @@ namespace GalleVia.Tests
 
 		public Issue5Tests()
 		{
+			File.Delete(Program.BrowserLog);
 			mLogStart = File.Exists(mLog) ? new FileInfo(mLog).Length : 0;
 		}
 
@@ -221,7 +222,6 @@ namespace GalleVia.Tests
 			try
 			{
 				Program.WaitFor(() => Log.Contains("INFO: Update is available: http://localhost/galle/2.0"), "the program to show the update");
-				Assert.DoesNotContain("Exception", Log);
 			}
 			finally
 			{

@@ -258,19 +258,14 @@ namespace GalleVia.Tests
 		[Fact]
 		public void DalvetiaMessage_WParam1_MainWindowForAPlannedDrive_ConfigDriveOtherwise_WParam2_StorePage()
 		{
-			string browsed = Path.Combine(Path.GetTempPath(), "browsed.txt");
-			string browser = Path.Combine(Path.GetTempPath(), "browser.sh");
-			string configFile = Path.Combine(Path.GetTempPath(), "GalleVia.Tests.browser.config");
-			File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + browsed + "\n");
-			Process.Start("chmod", "+x " + browser).WaitForExit();
-			File.WriteAllText(configFile, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("\"xdg-open\"", "\"" + browser + "\""));
+			string browsed = Program.BrowserLog;
 			File.Delete(browsed);
 			using (Plan plan = new Plan("Drive E", 0))
 			{
 				new XMLSettings.Settings("", plan.File).SaveSettingStr("ProviderSettings", "dest", @"E:\Backups");
 				Process service = StartServiceReady();
 				AppDomain domain;
-				MainRunner runner = RunMain(out domain, configFile, "/silent");
+				MainRunner runner = RunMain(out domain, AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, "/silent");
 				try
 				{
 					Assert.DoesNotContain("GartelixMain", runner.VisibleForms());
@@ -288,8 +283,6 @@ namespace GalleVia.Tests
 					EndMain(domain, runner);
 					Program.Stop(service);
 					File.Delete(browsed);
-					File.Delete(browser);
-					File.Delete(configFile);
 				}
 			}
 		}
@@ -338,10 +331,13 @@ namespace GalleVia.Tests
 		}
 
 		[Fact]
-		public void DeviceWatcher_OverTheShellsWindow_RaisesNotifyWithTheDriveLetter_RemovalIsNotPassedOn()
+		public void DeviceWatcher_OverTheShellsWindow_RaisesNotifyWithTheDriveLetter_AnArrivalReachesTheEngine()
 		{
+			Process service = StartServiceReady();
 			BMUMonitorShell shell = Program.StartShell("/silent");
 			IntPtr volume = Marshal.AllocHGlobal(20);
+			string log = Galvilix.Utility.RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
+			long before = new FileInfo(log).Length;
 			try
 			{
 				DeviceEventWatcher watcher = Program.Ui(() => Field<DeviceEventWatcher>(shell, "mDeviceEventWatcher"));
@@ -355,14 +351,16 @@ namespace GalleVia.Tests
 				Marshal.WriteInt16(volume, 16, 0);
 				Program.Ui(delegate()
 				{
-					Call(watcher, "WndProc", Message.Create(shell.Handle, (int)WindowsMessage.WM_DEVICECHANGE, (IntPtr)WindowsMessage.DBT_DEVICEREMOVECOMPLETE, volume));
+					Call(watcher, "WndProc", Message.Create(shell.Handle, (int)WindowsMessage.WM_DEVICECHANGE, (IntPtr)WindowsMessage.DBT_DEVICEARRIVAL, volume));
 				});
-				Assert.Equal(new string[] { "8004 E" }, seen.ToArray());
+				Assert.Equal(new string[] { "8000 E" }, seen.ToArray());
+				Assert.Contains("Device Arrived: E:\\", Program.ReadFrom(log, before));
 			}
 			finally
 			{
 				Marshal.FreeHGlobal(volume);
 				Stop(shell);
+				Program.Stop(service);
 			}
 		}
 

@@ -10,6 +10,8 @@ using Galvilix.BMU.Tools;
 using Galvilix.Utility;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace GalleVia.Tests
 {
 	/// <summary>Runs the program's pieces the way GalleVia.exe joins them, on one UI thread, in the install folder.</summary>
@@ -76,6 +78,15 @@ namespace GalleVia.Tests
 		}
 
 		public static string BrowserLog { get { return Path.Combine(Path.GetTempPath(), "gallevia-browser.txt"); } }
+
+		public static string ReadFrom(string file, long offset)
+		{
+			using (FileStream f = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			{
+				f.Seek(offset, SeekOrigin.Begin);
+				return new StreamReader(f).ReadToEnd();
+			}
+		}
 
 		public static object Field(object o, string name)
 		{

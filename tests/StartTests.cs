@@ -97,25 +97,16 @@ namespace GalleVia.Tests
 			{
 				string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
 				long before = File.Exists(log) ? new FileInfo(log).Length : 0;
-				Program.WaitFor(() => File.Exists(log) && ReadFrom(log, before).Contains("Completed initialization"), "the first start");
+				Program.WaitFor(() => File.Exists(log) && Program.ReadFrom(log, before).Contains("Completed initialization"), "the first start");
 				Process second = Program.Run("GalleVia.exe", "/silent");
 				Assert.True(second.WaitForExit(30000), "the second start did not exit");
 				Assert.Equal(0, second.ExitCode);
 				Assert.False(first.HasExited);
-				Assert.Contains("Another instance is running (process " + first.Id + ")", ReadFrom(log, before));
+				Assert.Contains("Another instance is running (process " + first.Id + ")", Program.ReadFrom(log, before));
 			}
 			finally
 			{
 				Program.Stop(first);
-			}
-		}
-
-		static string ReadFrom(string file, long offset)
-		{
-			using (FileStream f = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-			{
-				f.Seek(offset, SeekOrigin.Begin);
-				return new StreamReader(f).ReadToEnd();
 			}
 		}
 

@@ -14,7 +14,13 @@ namespace Galvilix.Utility
 
 		readonly System.IO.DriveInfo mDrive;
 
-		public DriveInfo(string rootPath) { mDrive = new System.IO.DriveInfo(rootPath); }
+		// A drive letter has no meaning on Linux: like MONO_IOMAP=drive, the letter is dropped and the path starts at /.
+		public DriveInfo(string rootPath)
+		{
+			if (Path.DirectorySeparatorChar == '/' && rootPath.Length >= 2 && rootPath[1] == ':')
+				rootPath = "/" + rootPath.Substring(2).Replace('\\', '/').TrimStart('/');
+			mDrive = new System.IO.DriveInfo(rootPath);
+		}
 
 		public string Name { get { return mDrive.Name; } }
 
