@@ -1219,14 +1219,14 @@ namespace Galvilix.BMU.Tools
 					catch (Exception e)
 					{
 						DateTime datetime = System.DateTime.Now;
-						string filename = string.Format("{0}-{1}-{2}-{3}.log", @"C:\Gartelix", datetime.Year, datetime.Month, datetime.Day);
+						string filename = string.Format("{0}-{1}-{2}-{3}.log", ConfigManager.Instance.AppDataPath("Gartelix"), datetime.Year, datetime.Month, datetime.Day);
 						if (System.IO.File.Exists(filename))
 						{
 							// filename already exists, so append a number
 							int index = 1;
 							for (; index < 100; index++)
 							{
-								filename = string.Format("{0}-{1}-{2}-{3}.{4}.log", @"C:\Gartelix", datetime.Year, datetime.Month, datetime.Day, index);
+								filename = string.Format("{0}-{1}-{2}-{3}.{4}.log", ConfigManager.Instance.AppDataPath("Gartelix"), datetime.Year, datetime.Month, datetime.Day, index);
 								if (!System.IO.File.Exists(filename))
 								{
 									break;

@@ -1,13 +1,66 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Resources;
 using System.Windows.Forms;
 using Galvilix.Utility;
 
 namespace Galvilix.BMU.Tools
 {
+	/// <summary>Takes the user's message and e-mail address; the report carries them and the attached information.</summary>
 	public class FeedbackForm : Form
 	{
-		public FeedbackForm() { throw new NotImplementedException("issue 6"); }
-		public ErrorReport Report { get { throw new NotImplementedException("issue 6"); } }
-		public void AddInfo(string title, string text) { throw new NotImplementedException("issue 6"); }
+		readonly List<string[]> mInfo = new List<string[]>();
+		readonly TextBox mMessageTextBox = new TextBox();
+		readonly TextBox mEmailTextBox = new TextBox();
+		readonly Button mOKButton = new Button();
+
+		public FeedbackForm()
+		{
+			ResourceManager strings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", Assembly.GetExecutingAssembly());
+			Text = strings.GetString("SendFeedback.Text").Replace("&", "");
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MaximizeBox = false;
+			MinimizeBox = false;
+			StartPosition = FormStartPosition.CenterScreen;
+			ClientSize = new Size(420, 300);
+			Label messageLabel = new Label();
+			messageLabel.SetBounds(12, 12, 396, 20);
+			messageLabel.Text = strings.GetString("FeedbackMessage.Text");
+			mMessageTextBox.SetBounds(12, 34, 396, 160);
+			mMessageTextBox.Multiline = true;
+			mMessageTextBox.ScrollBars = ScrollBars.Vertical;
+			mMessageTextBox.TextChanged += delegate { mOKButton.Enabled = mMessageTextBox.Text.Trim().Length > 0; };
+			Label emailLabel = new Label();
+			emailLabel.SetBounds(12, 204, 396, 20);
+			emailLabel.Text = strings.GetString("FeedbackEmail.Text");
+			mEmailTextBox.SetBounds(12, 226, 396, 22);
+			mOKButton.SetBounds(240, 262, 80, 26);
+			mOKButton.Text = "OK";
+			mOKButton.Enabled = false;
+			mOKButton.DialogResult = DialogResult.OK;
+			Button cancel = new Button();
+			cancel.SetBounds(328, 262, 80, 26);
+			cancel.Text = "Cancel";
+			cancel.DialogResult = DialogResult.Cancel;
+			Controls.AddRange(new Control[] { messageLabel, mMessageTextBox, emailLabel, mEmailTextBox, mOKButton, cancel });
+			CancelButton = cancel;
+		}
+
+		public ErrorReport Report
+		{
+			get
+			{
+				ErrorReport report = new ErrorReport();
+				report.AddInfo("Message", mMessageTextBox.Text);
+				report.AddInfo("E-mail", mEmailTextBox.Text);
+				foreach (string[] info in mInfo)
+					report.AddInfo(info[0], info[1]);
+				return report;
+			}
+		}
+
+		public void AddInfo(string title, string text) { mInfo.Add(new string[] { title, text }); }
 	}
 }

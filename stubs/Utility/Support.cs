@@ -61,7 +61,7 @@ namespace Galvilix.Utility
 
 		public static void ShowHelp(string path) { InternetBrowser.LaunchBrowser(path); }
 
-		public static void ShowHelp(string path, string topic) { InternetBrowser.LaunchBrowser(path + "#" + topic); }
+		public static void ShowHelp(string path, string topic) { InternetBrowser.LaunchBrowser(new Uri(path).AbsoluteUri + "#" + topic); }
 	}
 
 	public static class Kompressor
@@ -77,7 +77,7 @@ namespace Galvilix.Utility
 		}
 	}
 
-	/// <summary>A report of text parts; Submit delivers it to the folder named in the setting ErrorReport.Outbox.</summary>
+	/// <summary>A report of text parts; Submit delivers it to the folder named in the setting ErrorReport.Outbox (relative to the install folder), as the vendor's report server would receive it.</summary>
 	public class ErrorReport
 	{
 		readonly StringBuilder mText = new StringBuilder();
@@ -89,7 +89,8 @@ namespace Galvilix.Utility
 
 		public void Submit()
 		{
-			string outbox = ConfigurationManager.AppSettings["ErrorReport.Outbox"];
+			string outbox = ConfigManager.Instance.PathToConfig(ConfigurationManager.AppSettings["ErrorReport.Outbox"]);
+			Directory.CreateDirectory(outbox);
 			File.WriteAllText(Path.Combine(outbox, "report-" + DateTime.Now.Ticks + ".txt"), ToString());
 		}
 
