@@ -7,7 +7,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using Galvilix.DataClad.UI;
+using Galvilix.Utility;
 using Mono.Data.Sqlite;
 
 namespace Galvilix.DataClad.DataAccess
@@ -100,9 +104,31 @@ namespace Galvilix.DataClad.DataAccess
 		// The engine's side.
 		internal void Stored(string sourcePath, string storedPath)
 		{
-			long dir = AddDirectory(Dir(Path.GetDirectoryName(sourcePath)));
+			long dir = AddDirectory(Dir(Path.GetDirectoryName(sourcePath))), time = DateTime.UtcNow.ToFileTimeUtc();
+			List<long> before = Query("SELECT StoredTime FROM Files WHERE SourcePath = @source", r => r.GetInt64(0), "@source", sourcePath);
 			Execute("INSERT OR REPLACE INTO Files (DirectoryId, Name, SourcePath, StoredPath, StoredTime, DeletedTime, Purge) VALUES (@dir, @name, @source, @stored, @time, NULL, 0)",
-				"@dir", dir, "@name", Path.GetFileName(sourcePath), "@source", sourcePath, "@stored", storedPath, "@time", DateTime.UtcNow.ToFileTimeUtc());
+				"@dir", dir, "@name", Path.GetFileName(sourcePath), "@source", sourcePath, "@stored", storedPath, "@time", time);
+			string ext = Path.GetExtension(sourcePath);
+			if (KnownApplicationsHelper.Instance.ImageFileExtensions.Contains("*" + ext.ToUpper()))
+				try
+				{
+					foreach (long old in before)
+						File.Delete(Thumbnail(dir, sourcePath, old));
+					Directory.CreateDirectory(Path.GetDirectoryName(Thumbnail(dir, sourcePath, time)));
+					using (Image image = Image.FromFile(storedPath))
+					using (Image thumbnail = new ImageViewer().ScaleImage(image, 96))
+						thumbnail.Save(Thumbnail(dir, sourcePath, time), ImageFormat.Png);
+				}
+				catch (Exception e) when (e is OutOfMemoryException || e is ArgumentException || e is IOException || e is UnauthorizedAccessException)
+				{
+					DBG.WARNING("No thumbnail for " + sourcePath + ": " + e.Message);
+				}
+		}
+
+		// Where the restore screen looks for a picture's thumbnail: thumbs/<folder id>/<name>.<store time><ext> beside the manifest.
+		string Thumbnail(long dir, string sourcePath, long time)
+		{
+			return Path.Combine(Path.GetDirectoryName(mPath), "thumbs", dir.ToString(), Path.GetFileNameWithoutExtension(sourcePath) + "." + time + Path.GetExtension(sourcePath));
 		}
 
 		long AddDirectory(string path)
@@ -117,10 +143,13 @@ namespace Galvilix.DataClad.DataAccess
 			return GetDirectoryId(path);
 		}
 
-		// Records the deletion time of every stored file whose source is gone.
+		// Records the deletion time of every stored file whose source is gone, and forgets it for one that is back.
 		internal void MarkDeleted()
 		{
 			long now = DateTime.UtcNow.ToFileTimeUtc();
+			foreach (string source in Query("SELECT SourcePath FROM Files WHERE DeletedTime IS NOT NULL", r => r.GetString(0)))
+				if (File.Exists(source))
+					Execute("UPDATE Files SET DeletedTime = NULL WHERE SourcePath = @source", "@source", source);
 			foreach (string source in Query("SELECT SourcePath FROM Files WHERE DeletedTime IS NULL", r => r.GetString(0)))
 				if (!File.Exists(source))
 					Execute("UPDATE Files SET DeletedTime = @time WHERE SourcePath = @source", "@time", now, "@source", source);

@@ -27,6 +27,7 @@ namespace Galvilix.DataClad.Providers
 	{
 		void MarkPurgeable(FileInstance instance);
 		void Cleanup();
+		string StoredPath(string sourcePath);
 	}
 
 	[Serializable]

@@ -451,5 +451,6 @@ namespace Galvilix.DataClad
 		public void ChangePassword(string oldPassword, string newPassword) { Call(provider => { provider.ChangePassword(oldPassword, newPassword); return true; }); }
 		public void MarkPurgeable(FileInstance instance) { Call(provider => { provider.MarkPurgeable(instance); return true; }); }
 		public void Cleanup() { Call(provider => { provider.Cleanup(); return true; }); }
+		public string StoredPath(string sourcePath) { return Call(provider => provider.StoredPath(sourcePath)); }
 	}
 }
