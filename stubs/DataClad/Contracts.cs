@@ -195,26 +195,20 @@ namespace Galvilix.DataClad
 		public abstract bool Run(Form owner, IMessageSinkController controller);
 	}
 
-	// The destination had no room for a file of RequiredBytes; done once it has.
+	// The destination had no room for a file of the given size; done once it has.
 	[Serializable]
 	public class OutOfSpaceUserInterventionTask : UserInterventionTask
 	{
 		readonly ulong mRequired;
 		public OutOfSpaceUserInterventionTask(ulong requiredBytes) { mRequired = requiredBytes; }
-		public ulong RequiredBytes { get { return mRequired; } }
 		public override bool Run(Form owner, IMessageSinkController controller) { return controller.GetFreeSpace() >= mRequired; }
 	}
 
-	// The local disk (Folder) had no room for the engine's work; done once it has RequiredBytes free.
+	// The local disk had no room for the engine's work. The program tells it apart by its type only; this engine
+	// raises none.
 	[Serializable]
-	public class OutOfLocalSpaceUserInterventionTask : UserInterventionTask
+	public abstract class OutOfLocalSpaceUserInterventionTask : UserInterventionTask
 	{
-		readonly string mFolder;
-		readonly ulong mRequired;
-		public OutOfLocalSpaceUserInterventionTask(string folder, ulong requiredBytes) { mFolder = folder; mRequired = requiredBytes; }
-		public string Folder { get { return mFolder; } }
-		public ulong RequiredBytes { get { return mRequired; } }
-		public override bool Run(Form owner, IMessageSinkController controller) { return LocalMessageSinkController.FreeBytes(mFolder) >= mRequired; }
 	}
 
 	// The tasks a plan waits on the user for; kept by the engine's plan, read by the program through the proxy.

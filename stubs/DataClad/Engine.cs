@@ -580,16 +580,12 @@ namespace Galvilix.DataClad
 						SetState(StatusCode.InProgress | StatusCode.CatchingUp | StatusCode.CheckingMask, "Scanning " + path.Path_text);
 						Collect(path.Path_text, ProcessingRulesHelper.GetFilters(rule), skip, found);
 					}
-			List<string> blacklist = new List<string>();
 			string blacklistPath = ConfigManager.Instance.PathToConfig("config/blacklist.txt");
-			if (File.Exists(blacklistPath))
-				foreach (string line in File.ReadAllLines(blacklistPath))
-					if (line.Trim().Length > 0 && !line.StartsWith("#"))
-						blacklist.Add(line.Trim());
+			string[] blacklist = File.Exists(blacklistPath) ? Blacklist.LoadFromFile(blacklistPath) : new string[0];
 			List<FileInfo> changed = new List<FileInfo>();
 			foreach (FileInfo file in found.Values)
 			{
-				if (blacklist.Exists(name => Glob(name, file.Name)) || excludes.Exists(rule => Excludes(rule, file)))
+				if (Array.Exists(blacklist, name => Glob(name, file.Name)) || excludes.Exists(rule => Excludes(rule, file)))
 					continue;
 				FileInfo copy = new FileInfo(provider.StoredPath(file.FullName));
 				long purgedAt;

@@ -1,6 +1,5 @@
 // Stand-in for the maker's Galvilix.DataClad engine library (not available here), written from the program's calls.
 using System;
-using System.IO;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using Galvilix.Utility;
@@ -8,13 +7,10 @@ using Microsoft.Samples.Runtime.Remoting.Channels.Pipe;
 
 namespace Galvilix.DataClad.IO
 {
-	// The file system as the signed-in user sees it (mapped drives, the user's own folders), for the engine in the
-	// service to reach through the program.
+	// The object the program publishes as FSStore2.rem; it lives as long as the program (no lease).
 	public class FSStore2Proxy : MarshalByRefObject
 	{
 		public override object InitializeLifetimeService() { return null; }
-		public bool DirectoryExists(string path) { return Directory.Exists(path); }
-		public ulong GetFreeSpace(string path) { return Directory.Exists(path) ? LocalMessageSinkController.FreeBytes(path) : 0; }
 	}
 
 	// Publishes the program's FSStore2Proxy as FSStore2.rem on the program's pipe channel; Dispose withdraws it.

@@ -98,30 +98,24 @@ namespace Galvilix.DataClad.Utility
 		}
 	}
 
-	public enum ProviderDestinationStatus { Unknown, Online, Offline }
+	public enum ProviderDestinationStatus { Online }
 
 	[Serializable]
 	public class SpaceInfo
 	{
-		readonly ProviderDestinationStatus mStatus;
 		readonly bool mKnown;
-		readonly ulong mFree, mUsed, mQuota;
+		readonly ulong mFree;
 
-		// known = false: the destination has no fixed limit (free space reported as UInt64.MaxValue); quota 0 = none.
+		// known = false: the destination has no fixed limit (free space reported as UInt64.MaxValue). The program
+		// reads only these two; the status, used space and quota it passes are not kept.
 		public SpaceInfo(ProviderDestinationStatus status, bool known, ulong freeSpace, ulong usedSpace, ulong quota)
 		{
-			mStatus = status;
 			mKnown = known;
 			mFree = freeSpace;
-			mUsed = usedSpace;
-			mQuota = quota;
 		}
 
-		public ProviderDestinationStatus Status { get { return mStatus; } }
 		public bool IsKnown { get { return mKnown; } }
 		public ulong FreeSpace { get { return mFree; } }
-		public ulong UsedSpace { get { return mUsed; } }
-		public ulong Quota { get { return mQuota; } }
 	}
 
 	public static class MIBSupport
