@@ -1,11 +1,14 @@
 // Stand-in for the maker's Branding class of Galvilix.Utility (not available here): the default branding only.
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace Galvilix.Utility
 {
-	// The product's look. The default branding: the product font, the program's own icon, the name Gartelix
-	// everywhere, black text, blue links, a blank logo and no background image (SetWindowBackground answers false).
+	// The product's look. The default branding: the product font, the program's own icon, black text, a blank logo and
+	// no background image (SetWindowBackground answers false). Names and link colours per type are the entries of the
+	// Branding section of config/BackMeUp.xml (key = the type's name; a colour by name or #RRGGBB); a colour it does
+	// not give is Color.Empty, so the screen keeps its own.
 	public class Branding
 	{
 		public enum ColorType { ALERT_LINK_COLOR, AT_A_GLANCE_PROGRAM_STATUS_LINK }
@@ -32,9 +35,14 @@ namespace Galvilix.Utility
 
 		public void SetRegularTextColor(Control control) { control.ForeColor = Color.Black; }
 
-		public Color GetColor(ColorType type) { return Color.Blue; }
+		public Color GetColor(ColorType type) { return ColorTranslator.FromHtml(Setting(type.ToString())); }
 
-		public string GetName(NameType type) { return "Gartelix"; }
+		public string GetName(NameType type) { return Setting(type.ToString()); }
+
+		static string Setting(string key)
+		{
+			return new XMLSettings.Settings("Backup", ConfigManager.Instance.PathToConfig("config\\BackMeUp.xml")).GetSettingStr("Branding", key, String.Empty);
+		}
 
 		public void SetWindowName(Form form, NameType type) { form.Text = GetName(type); }
 
