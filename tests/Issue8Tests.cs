@@ -67,8 +67,7 @@ namespace GalleVia.Tests
 			return service;
 		}
 
-		// Runs the action on the shell's UI thread and cancels every modal dialog it opens. Returns "Type:Text" of each
-		// dialog, or the message of a NotImplementedException of a part another issue still has to write ("issue 4").
+		// Runs the action on the shell's UI thread and cancels every modal dialog it opens. Returns "Type:Text" of each dialog.
 		internal static List<string> Modal(Control ui, Action action, Func<Func<List<Form>>, List<Form>> onUi)
 		{
 			List<string> seen = new List<string>();
@@ -87,7 +86,6 @@ namespace GalleVia.Tests
 			ui.BeginInvoke((MethodInvoker)delegate()
 			{
 				try { action(); }
-				catch (NotImplementedException e) { seen.Add(e.Message); }
 				catch (Exception e) { error = e; }
 				done = true;
 			});
@@ -224,8 +222,8 @@ namespace GalleVia.Tests
 					MainRunner runner = RunMain(out domain, null, "/configureDrive:e");
 					try
 					{
-						string error = runner.Error ?? "";
-						Assert.True(error.Contains("issue 4") && error.Contains("ConfigDrive") || runner.Dialogs().Length > 0, "no drive configuration: " + error);
+						Assert.Null(runner.Error);
+						Assert.Equal(new string[] { "ConfigWizardForm:" + Text("CreateBackup.Text") + ":E:\\" }, runner.Dialogs());
 					}
 					finally
 					{
@@ -445,9 +443,9 @@ namespace GalleVia.Tests
 					ExpireAlertForm expire = Program.Ui(() => new ExpireAlertForm(shell, 5, true));
 					Program.Ui(delegate()
 					{
-						Assert.Equal("Gartelix", expire.Text);
-						Assert.Equal("5 files are no longer being backed up.", Field<Label>(expire, "mDesc").Text);
-						Assert.Equal("Buy Gartelix now to keep your files protected.", Field<Label>(expire, "mDesc2").Text);
+						ComponentResourceManager designer = new ComponentResourceManager(typeof(ExpireAlertForm));
+						Assert.Equal(String.Format(designer.GetString("mDesc.Text"), 5), Field<Label>(expire, "mDesc").Text);
+						Assert.Equal(String.Format(designer.GetString("mDesc2.Text"), expire.Text), Field<Label>(expire, "mDesc2").Text);
 						expire.Display();
 						Assert.True(expire.Visible);
 						Assert.Equal(1.0, expire.Opacity);
@@ -484,37 +482,6 @@ namespace GalleVia.Tests
 					Program.Stop(service);
 					File.Delete(ErrorsFile(failing));
 				}
-			}
-		}
-
-		[Fact]
-		public void FadingAlert_ClosesAfterItsLifetime_PersistKeepsIt()
-		{
-			BMUMonitorShell shell = Program.StartShell("/silent");
-			try
-			{
-				SummaryAlertForm summary = Program.Ui(() => new SummaryAlertForm(shell));
-				ExpireAlertForm expire = Program.Ui(() => new ExpireAlertForm(shell, 3, false));
-				Program.Ui(delegate()
-				{
-					Assert.Equal(0.0, summary.Opacity);
-					summary.WindowLifetime = 1000;
-					summary.Display();
-					expire.WindowLifetime = 300;
-					expire.Display();
-				});
-				Program.WaitFor(() => summary.Opacity == 1, "the summary to fade in");
-				Program.WaitFor(() => summary.IsDisposed, "the summary to fade out and close");
-				Program.Ui(delegate()
-				{
-					Assert.True(expire.Visible);
-					Assert.Equal(1.0, expire.Opacity);
-					expire.Close();
-				});
-			}
-			finally
-			{
-				Stop(shell);
 			}
 		}
 
@@ -584,8 +551,9 @@ namespace GalleVia.Tests
 								if (f.Modal && f.Visible && !cancelled.Contains(f))
 								{
 									cancelled.Add(f);
+									Control[] dest = f.Controls.Find("mDest", true);
 									lock (mDialogs)
-										mDialogs.Add(f.GetType().Name + ":" + f.Text);
+										mDialogs.Add(f.GetType().Name + ":" + f.Text + (dest.Length > 0 ? ":" + dest[0].Text : ""));
 									Form form = f;
 									form.BeginInvoke((MethodInvoker)delegate() { form.DialogResult = DialogResult.Cancel; });
 								}

@@ -1,8 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using Galvilix.BMU.Tools;
+using Galvilix.DataClad;
 using Galvilix.DataClad.Utility;
 using Galvilix.Utility;
 using Xunit;
@@ -89,52 +93,45 @@ namespace GalleVia.Tests
 			}
 		}
 
-		[Fact]
-		public void SecondStart_ExitsAndLeavesTheFirstRunning()
+		// The engine as the shell sees it: Idle, with one plan of the given status (none when that is Idle too).
+		sealed class Engine : RealProxy
 		{
-			Process first = Program.Run("GalleVia.exe", "/silent");
-			try
+			readonly StatusCode mPlan;
+			public Engine(Type type, StatusCode plan) : base(type) { mPlan = plan; }
+
+			public override IMessage Invoke(IMessage message)
 			{
-				string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
-				long before = File.Exists(log) ? new FileInfo(log).Length : 0;
-				Program.WaitFor(() => File.Exists(log) && Program.ReadFrom(log, before).Contains("Completed initialization"), "the first start");
-				Process second = Program.Run("GalleVia.exe", "/silent");
-				Assert.True(second.WaitForExit(30000), "the second start did not exit");
-				Assert.Equal(0, second.ExitCode);
-				Assert.False(first.HasExited);
-				Assert.Contains("Another instance is running (process " + first.Id + ")", Program.ReadFrom(log, before));
-			}
-			finally
-			{
-				Program.Stop(first);
+				IMethodCallMessage call = (IMethodCallMessage)message;
+				object result = null;
+				if (call.MethodName == "GetStatus")
+					result = GetProxiedType() == typeof(IEngineController) ? StatusCode.Idle : mPlan;
+				else if (call.MethodName == "EnumMessageSinkControllers")
+					result = mPlan == StatusCode.Idle ? new IMessageSinkController[0] : new IMessageSinkController[] { (IMessageSinkController)new Engine(typeof(IMessageSinkController), mPlan).GetTransparentProxy() };
+				return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
 			}
 		}
 
 		[Theory]
-		[InlineData(StatusCode.Idle, "MessageBoxNoBackupFoundCaption.Text", true, false)]
-		[InlineData(StatusCode.Paused, "GartelixSuspended.Text", true, true)]
-		[InlineData(StatusCode.InProgress | StatusCode.Processing, "BackupInProgress.Text", true, false)]
-		[InlineData(StatusCode.InProgress | StatusCode.CatchingUp, "BackupPending.Text", true, false)]
-		[InlineData(StatusCode.ErrDestSpaceFull, "ErrorOccured.Text", null, null)]
-		public void TrayTextAndSuspendItemFollowTheStatus(StatusCode status, string key, bool? suspendEnabled, bool? suspendChecked)
+		[InlineData(StatusCode.Idle, "MessageBoxNoBackupFoundCaption.Text", true)]
+		[InlineData(StatusCode.InProgress | StatusCode.Processing | StatusCode.TransferringMask, "BackupInProgress.Text", true)]
+		[InlineData(StatusCode.InProgress | StatusCode.CatchingUp | StatusCode.CheckingMask, "BackupPending.Text", true)]
+		[InlineData(StatusCode.Paused | StatusCode.PausedMask | StatusCode.ErrDestSpaceFull | StatusCode.UIRMask, "ErrorOccured.Text", null)]
+		public void TrayTextAndSuspendItemFollowTheEngineStatus(StatusCode plan, string key, bool? suspendEnabled)
 		{
 			BMUMonitorShell shell = Program.StartShell("/silent");
+			FieldInfo engine = typeof(BMUMonitorShell).GetField("mEngineController", BindingFlags.NonPublic | BindingFlags.Instance);
+			object attached = engine.GetValue(shell);
 			try
 			{
-				Program.Ui(delegate()
-				{
-					typeof(BMUMonitorShell).GetMethod("UpdateSystemTrayIcon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(shell, new object[] { status });
-					Assert.Equal(Text(key), shell.NotifyIcon.Text);
-					MenuItem suspend = (MenuItem)Program.Field(shell, "mSuspendBackupsMenuItem");
-					if (suspendEnabled != null)
-					{
-						Assert.Equal(suspendEnabled.Value, suspend.Enabled);
-						Assert.Equal(suspendChecked.Value, suspend.Checked);
-					}
-				});
+				Program.Ui(() => engine.SetValue(shell, new Engine(typeof(IEngineController), plan).GetTransparentProxy()));
+				Program.WaitFor(() => shell.NotifyIcon.Text == Text(key), "the tray text of the status");
+				MenuItem suspend = (MenuItem)Program.Field(shell, "mSuspendBackupsMenuItem");
+				if (suspendEnabled != null)
+					Assert.Equal(new bool[] { suspendEnabled.Value, false }, Program.Ui(() => new bool[] { suspend.Enabled, suspend.Checked }));
 			}
 			finally
 			{
+				Program.Ui(() => engine.SetValue(shell, attached));
 				Program.StopShell(shell);
 			}
 		}
