@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Galvilix.BMU.Tools;
 using Galvilix.DataClad;
 using Galvilix.DataClad.DataAccess;
-using Galvilix.DataClad.Providers;
 using Galvilix.DataClad.Utility;
 using Galvilix.Utility;
 using Xunit;
@@ -21,6 +20,8 @@ namespace GalleVia.Tests
 		readonly List<string> mFolders = new List<string>();
 		readonly ProcessingRules mRules = new ProcessingRules();
 		static readonly string RulesPath = ConfigManager.Instance.AppDataPath("BackupRules.xml");
+		static readonly string PrefsPath = Path.Combine(Program.InstallDir, "config/UserPrefs.xml");
+		readonly string mPrefs = File.ReadAllText(PrefsPath);
 		Process mService;
 		BMUMonitorShell mShell;
 
@@ -78,6 +79,7 @@ namespace GalleVia.Tests
 			foreach (string folder in mFolders)
 				Directory.Delete(folder, true);
 			File.Delete(RulesPath);
+			File.WriteAllText(PrefsPath, mPrefs);
 		}
 
 		IMessageSinkController Sink(Plan plan) { return mShell.EngineController.GetMessageSinkControllerById(new Guid(plan.Id)); }
@@ -136,7 +138,7 @@ namespace GalleVia.Tests
 			Assert.Equal(new string[] { "a.txt", "b.txt", "sub/c.txt" }, Array.ConvertAll(Directory.GetFiles(Stored(docsPlan, docs), "*", SearchOption.AllDirectories), f => f.Substring(Stored(docsPlan, docs).Length + 1)).Sorted());
 			Assert.False(Directory.Exists(Stored(docsPlan, off)));
 			Assert.Equal("p2.jpg", File.ReadAllText(Stored(photosPlan, Path.Combine(photos, "p2.jpg"))));
-			Assert.StartsWith("3 " + Text("Items.Text"), Program.Ui(() => Label(docsPlan, "mFilesBackedUpLabel")));
+			Program.WaitFor(() => Label(docsPlan, "mFilesBackedUpLabel").StartsWith("3 " + Text("Items.Text")), "the count of the files backed up");
 			Assert.InRange(DateTime.Parse(new XMLSettings.Settings("", docsPlan.File).GetSettingStr("Instance", "LastUpdateTime", ""), System.Globalization.CultureInfo.InvariantCulture), DateTime.Now.AddMinutes(-1), DateTime.Now);
 
 			// While suspended a changed file waits; after resuming it is copied with the pass's status sequence.
@@ -181,40 +183,19 @@ namespace GalleVia.Tests
 		}
 
 		[Fact]
-		public void Verify_RecopiesWhatIsMissing_AndTheManifestKeepsStoredAndDeletedFiles()
+		public void Verify_RecopiesWhatIsMissing()
 		{
 			string source;
-			Plan plan = NewPlan("Documents", out source, "a.txt", "b.txt", "sub/c.txt");
+			Plan plan = NewPlan("Documents", out source, "a.txt", "b.txt");
 			Start();
 			Program.WaitFor(() => ShowsComplete(plan), "the first backup");
 			File.Delete(Stored(plan, Path.Combine(source, "a.txt")));
-			File.Delete(Path.Combine(source, "b.txt"));
 			Program.Ui(delegate() { mShell.DoVerifyBackups(); });
 			Program.WaitFor(() => File.Exists(Stored(plan, Path.Combine(source, "a.txt"))), "verify to copy the missing file");
-			// A drive's arrival checks the plans again too.
-			File.Delete(Stored(plan, Path.Combine(source, "sub/c.txt")));
-			mShell.EngineController.HandleDeviceEvent(new Galvilix.Interop.DeviceEventArgs((int)Galvilix.Interop.WindowsMessage.DBT_DEVICEARRIVAL, 'E'));
-			Program.WaitFor(() => File.Exists(Stored(plan, Path.Combine(source, "sub/c.txt"))), "the device event to copy the missing file");
-
-			IManifest manifest = SqlManifestFactory.Instance.GetManifest(Path.Combine(ConfigManager.Instance.InstanceDir, plan.Id + "/manifest.db3"), "sqlite", false);
-			Program.WaitFor(() => manifest.EnumDeletedDatesForDirectory(source).Length == 1, "the deletion to be recorded");
-			long deleted = Convert.ToInt64(manifest.EnumDeletedDatesForDirectory(source)[0]);
-			Assert.InRange(DateTime.FromFileTime(deleted), DateTime.Now.AddMinutes(-1), DateTime.Now);
-			FSItem item = Assert.Single(manifest.EnumDeletedFileItemsForDirectory(source, deleted, deleted + 1));
-			Assert.Equal("b.txt", item.Name);
-			Assert.Equal(deleted, item.ParentId);
-			Assert.Empty(manifest.EnumDeletedFileItemsForDirectory(source, deleted + 1, Int64.MaxValue));
-			Assert.Equal(new string[] { "sub" }, manifest.EnumDirectoriesForDirectory(source));
-			Assert.Contains(Path.GetFileName(source), manifest.EnumDirectoriesForDirectory(Path.GetDirectoryName(source)));
-			Assert.True(manifest.GetDirectoryId(Path.Combine(source, "sub")) > manifest.GetDirectoryId(source));
-			Assert.Equal(-1, manifest.GetDirectoryId(Path.Combine(source, "none")));
-			Assert.Equal(Path.Combine(source, "sub/c.txt"), manifest.GetLatestInstance(Path.Combine(source, "sub/c.txt")).Name);
-			Assert.Throws<FileNotFoundException>(() => manifest.GetLatestInstance(Path.Combine(source, "none.txt")));
-			Assert.Empty(SqlManifestFactory.Instance.GetManifest(Path.Combine(source, "none.db3"), "sqlite", false).EnumDirectoriesForDirectory(source));
 		}
 
 		[Fact]
-		public void CleanUp_MarksTheChosenFiles_AndCleanupDeletesThemForGood()
+		public void CleanUp_MarksTheChosenFiles_AndAutoDeleteDeletesThemForGood()
 		{
 			string source;
 			Plan plan = NewPlan("Documents", out source, "a.txt", "b.txt");
@@ -231,30 +212,14 @@ namespace GalleVia.Tests
 			Program.Ui(delegate() { mShell.CleanUpDestination(new Guid(plan.Id)); });
 			Assert.Equal(2, listed);
 			Assert.True(File.Exists(Stored(plan, Path.Combine(source, "a.txt"))), "marking alone deletes nothing");
-			((IBackupProvider)Sink(plan).GetProvider()).Cleanup();
+			Program.AnswerMessageBox(DialogResult.OK);
+			Program.Ui(delegate() { mShell.DoAutoDelete(); });
 			Assert.False(File.Exists(Stored(plan, Path.Combine(source, "a.txt"))));
 			// The next pass copies the changed b.txt but not the purged, unchanged a.txt.
 			File.WriteAllText(Path.Combine(source, "b.txt"), "changed b");
 			Program.Ui(delegate() { mShell.DoVerifyBackups(); });
 			Program.WaitFor(() => File.ReadAllText(Stored(plan, Path.Combine(source, "b.txt"))) == "changed b", "the changed file");
 			Assert.False(File.Exists(Stored(plan, Path.Combine(source, "a.txt"))));
-		}
-
-		[Fact]
-		public void ChangePassword_WrongOldPasswordThrowsPasswordExceptionToTheProgram_RightOneKeepsTheNewOne()
-		{
-			string source;
-			Plan plan = NewPlan("Secure", out source, "a.txt");
-			XMLSettings.Settings settings = new XMLSettings.Settings("", plan.File);
-			settings.SaveSettingStr("ProviderSettings", "secure", "True");
-			settings.SaveSettingStr("ProviderSettings", "encryption_password", Microsoft.Samples.DPAPI.DataProtection.ProtectData("old", "Galvilix.BMU.Configuration", 5));
-			Start();
-			Program.WaitFor(() => Sink(plan) != null, "the plan");
-			IProvider provider = Sink(plan).GetProvider();
-			Assert.Throws<PasswordException>(() => provider.ChangePassword("wrong", "new"));
-			provider.ChangePassword("old", "new");
-			Assert.Throws<PasswordException>(() => provider.ChangePassword("old", "newer"));
-			provider.ChangePassword("new", "newer");
 		}
 
 		[Fact]

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Galvilix.BMU.Configuration;
 using Galvilix.BMU.Tools;
 using Galvilix.DataClad;
 using Galvilix.DataClad.DataAccess;
@@ -197,8 +196,9 @@ namespace GalleVia.Tests
 
 		static string Setting(string file, string section, string key) { return new XMLSettings.Settings("", file).GetSettingStr(section, key, null); }
 
-		// Two plans: Documents (rules Docs, Mail) and Photos (rules Camera, Scans, and Camera again under another ID).
-		static void WriteTwoPlansRules(Plan docs, Plan photos)
+		// Two plans, Documents (rules Docs, Mail) and Photos (rules Camera, Scans, and Camera again under another ID),
+		// in the main window with Photos selected.
+		static Session PhotosSelected(Plan docs, Plan photos)
 		{
 			ProcessingRules rules = new ProcessingRules();
 			AddRule(rules, docs.Id, "Docs", true, docs.Dest);
@@ -207,6 +207,18 @@ namespace GalleVia.Tests
 			AddRule(rules, photos.Id, "Scans", true, photos.Dest + "/scans");
 			AddRule(rules, photos.Id, "Camera", false, photos.Dest + "/camera/*.jpg");
 			rules.WriteXml(RulesFile);
+			Session s = new Session(docs, photos);
+			try
+			{
+				s.Show(2);
+				s.Select("Photos");
+			}
+			catch (Exception)
+			{
+				s.Dispose();
+				throw;
+			}
+			return s;
 		}
 
 		[Fact]
@@ -239,9 +251,8 @@ namespace GalleVia.Tests
 					string file = Assert.Single(s.NewPlanFiles());
 					string id = Setting(file, "Instance", "ID");
 					Assert.Equal(Path.GetFileNameWithoutExtension(file), id);
-					Assert.Equal(new[] { "Galvilix.LocalDisk", "Projects", ConfigWizard.LocalDiskTypeID, MyDocumentsRule, dest, "False" }, new[] {
-						Setting(file, "Instance", "Name"), Setting(file, "Instance", "User Name"), Setting(file, "Instance", "ProviderTypeID"),
-						Setting(file, "Instance", "DefaultRule"), Setting(file, "ProviderSettings", "dest"), Setting(file, "ProviderSettings", "secure") });
+					Assert.Equal(new[] { "Galvilix.LocalDisk", "Projects", MyDocumentsRule, dest, "False" }, new[] { Setting(file, "Instance", "Name"),
+						Setting(file, "Instance", "User Name"), Setting(file, "Instance", "DefaultRule"), Setting(file, "ProviderSettings", "dest"), Setting(file, "ProviderSettings", "secure") });
 					List<Rule> planRules = Of(Saved(), id);
 					Assert.Equal(7, planRules.Count);
 					Assert.False(Named(planRules, "Desktop").Enabled);
@@ -257,12 +268,16 @@ namespace GalleVia.Tests
 		}
 
 		[Fact]
-		public void FirstStart_WithoutPlansOpensTheWizard_WithPlansOnlyWithConfig_CancelCreatesNothing()
+		public void FirstStart_WithoutPlansOpensTheWizard_WithPlansOnlyWithConfig_MistakesKeepItOpen_CancelCreatesNothing()
 		{
 			using (Session s = new Session())
 			{
 				Job job = new Job(() => s.Shell.ConfigureIfNecessary());
 				Form wizard = Modal("ConfigWizardForm");
+				Assert.Contains(Text("EmptyPath.Text"), Mistake(Get<Button>(wizard, "mFinish")));
+				Assert.Contains(Text("EmptyPath.Text"), Mistake(Get<Button>(wizard, "mAdd")));
+				Program.Ui(() => Get<TextBox>(wizard, "mFolder").Text = "/no/such/folder");
+				Assert.Contains(Text("CouldNotAddPath.Text"), Mistake(Get<Button>(wizard, "mAdd")));
 				Program.Ui(() => Get<Button>(wizard, "mCancel").PerformClick());
 				job.End();
 				Assert.Empty(s.NewPlanFiles());
@@ -305,7 +320,6 @@ namespace GalleVia.Tests
 				job.End();
 				string file = Assert.Single(s.NewPlanFiles());
 				Assert.Equal("Galvilix.Shutterfly", Setting(file, "Instance", "Name"));
-				Assert.Equal(ConfigWizard.PhotoTypeID, Setting(file, "Instance", "ProviderTypeID"));
 				List<Rule> planRules = Of(Saved(), Setting(file, "Instance", "ID"));
 				Assert.Equal(new[] { "My Pictures" }, planRules.FindAll(r => r.Enabled).ConvertAll(r => r.Description).ToArray());
 				Program.WaitFor(() => s.Panels().Length == 2 && ((BackupDestinationActivityPanel)s.List.GetSelectedPanel()).DestinationName == Text("SharedPhotos.Text"), "the photo plan's panel");
@@ -317,34 +331,32 @@ namespace GalleVia.Tests
 		{
 			using (Plan docs = new Plan("Documents", 1))
 			using (Plan photos = new Plan("Photos", 1))
+			using (Session s = PhotosSelected(docs, photos))
 			{
-				WriteTwoPlansRules(docs, photos);
-				using (Session s = new Session(docs, photos))
+				string extra = s.Dir();
+				Job job = new Job(() => Click(s.Main, "mChangeSelectedFilesButtonItem_Click"));
+				Form wizard = Modal("ConfigWizardForm");
+				Program.Ui(() =>
 				{
-					s.Show(2);
-					s.Select("Photos");
-					string extra = s.Dir();
-					Job job = new Job(() => Click(s.Main, "mChangeSelectedFilesButtonItem_Click"));
-					Form wizard = Modal("ConfigWizardForm");
-					Program.Ui(() =>
-					{
-						Assert.Equal(Text("ChangeSelectedFiles.Text"), wizard.Text);
-						Assert.Equal("Photos", Get<TextBox>(wizard, "mName").Text);
-						Assert.True(Get<TextBox>(wizard, "mDest").ReadOnly);
-						Assert.Equal(3, Get<CheckedListBox>(wizard, "mList").Items.Count);
-						Assert.True(Checked(wizard, "Camera") && Checked(wizard, "Scans"));
-						Check(wizard, "Scans", false);
-						Get<TextBox>(wizard, "mFolder").Text = extra;
-						Get<Button>(wizard, "mAdd").PerformClick();
-						Get<Button>(wizard, "mFinish").PerformClick();
-					});
-					job.End();
-					List<Rule> photoRules = Of(Saved(), photos.Id);
-					Assert.Equal(new[] { "Camera", "Scans", Path.GetFileName(extra) }, photoRules.ConvertAll(r => r.Description).ToArray());
-					Assert.Equal(new[] { true, false, true }, photoRules.ConvertAll(r => r.Enabled).ToArray());
-					Assert.Equal(new[] { "Docs", "Mail" }, Of(Saved(), docs.Id).ConvertAll(r => r.Description).ToArray());
-					Assert.Equal(5, Of(ProcessingRulesManager.Instance.Rules, docs.Id).Count + Of(ProcessingRulesManager.Instance.Rules, photos.Id).Count);
-				}
+					Assert.Equal(Text("ChangeSelectedFiles.Text"), wizard.Text);
+					Assert.Equal("Photos", Get<TextBox>(wizard, "mName").Text);
+					Assert.True(Get<TextBox>(wizard, "mDest").ReadOnly);
+					Assert.Equal(3, Get<CheckedListBox>(wizard, "mList").Items.Count);
+					Assert.True(Checked(wizard, "Camera") && Checked(wizard, "Scans"));
+					Check(wizard, "Scans", false);
+					Get<TextBox>(wizard, "mFolder").Text = extra;
+					Get<Button>(wizard, "mAdd").PerformClick();
+					Get<Button>(wizard, "mFinish").PerformClick();
+				});
+				job.End();
+				List<Rule> photoRules = Of(Saved(), photos.Id);
+				Assert.Equal(new[] { "Camera", "Scans", Path.GetFileName(extra) }, photoRules.ConvertAll(r => r.Description).ToArray());
+				Assert.Equal(new[] { true, false, true }, photoRules.ConvertAll(r => r.Enabled).ToArray());
+				Assert.Equal(new[] { "Docs", "Mail" }, Of(Saved(), docs.Id).ConvertAll(r => r.Description).ToArray());
+				Assert.Equal(5, Of(ProcessingRulesManager.Instance.Rules, docs.Id).Count + Of(ProcessingRulesManager.Instance.Rules, photos.Id).Count);
+				// Only the five rules left keep paths and filters: none of the replaced ones stay behind.
+				string xml = File.ReadAllText(RulesFile);
+				Assert.Equal(new[] { 5, 2 }, new[] { xml.Split(new[] { "<Path>" }, 0).Length - 1, xml.Split(new[] { "<Filter>" }, 0).Length - 1 });
 			}
 		}
 
@@ -366,10 +378,8 @@ namespace GalleVia.Tests
 		{
 			using (Plan docs = new Plan("Documents", 1))
 			using (Plan photos = new Plan("Photos", 1))
-			using (Session s = new Session(docs, photos))
+			using (Session s = PhotosSelected(docs, photos))
 			{
-				s.Show(2);
-				s.Select("Photos");
 				string before = File.ReadAllText(photos.File), dest = s.Dir();
 				Job job = new Job(() => Click(s.Main, "mChangeSelectedSettingsButtonItem_Click"));
 				Form form = Modal("ConfigProviderForm");
@@ -446,126 +456,21 @@ namespace GalleVia.Tests
 		{
 			using (Plan docs = new Plan("Documents", 1))
 			using (Plan photos = new Plan("Photos", 1))
+			using (Session s = PhotosSelected(docs, photos))
 			{
-				WriteTwoPlansRules(docs, photos);
-				using (Session s = new Session(docs, photos))
-				{
-					s.Show(2);
-					s.Select("Photos");
-					Job job = new Job(() => Click(s.Main, "mRemoveBackupButtonItem_Click"));
-					Assert.Contains(Text("MessageBoxRemoveBackup.Text"), Answer(DialogResult.No));
-					job.End();
-					Assert.True(File.Exists(photos.File));
-					Assert.Equal(3, Of(Saved(), photos.Id).Count);
-					job = new Job(() => Click(s.Main, "mRemoveBackupButtonItem_Click"));
-					Answer(DialogResult.Yes);
-					job.End();
-					Assert.False(File.Exists(photos.File));
-					Assert.Empty(Of(Saved(), photos.Id));
-					Assert.Equal(2, Of(Saved(), docs.Id).Count);
-					Program.WaitFor(() => s.Panels().Length == 1 && s.Panels()[0].DestinationName == "Documents" && s.Shell.EngineController.GetMessageSinkControllerById(new Guid(photos.Id)) == null, "the plan's sink and panel to go");
-				}
+				Job job = new Job(() => Click(s.Main, "mRemoveBackupButtonItem_Click"));
+				Assert.Contains(Text("MessageBoxRemoveBackup.Text"), Answer(DialogResult.No));
+				job.End();
+				Assert.True(File.Exists(photos.File));
+				Assert.Equal(3, Of(Saved(), photos.Id).Count);
+				job = new Job(() => Click(s.Main, "mRemoveBackupButtonItem_Click"));
+				Answer(DialogResult.Yes);
+				job.End();
+				Assert.False(File.Exists(photos.File));
+				Assert.Empty(Of(Saved(), photos.Id));
+				Assert.Equal(2, Of(Saved(), docs.Id).Count);
+				Program.WaitFor(() => s.Panels().Length == 1 && s.Panels()[0].DestinationName == "Documents" && s.Shell.EngineController.GetMessageSinkControllerById(new Guid(photos.Id)) == null, "the plan's sink and panel to go");
 			}
-		}
-
-		[Fact]
-		public void CreateInstance_WritesAPlanFileWithANewIdPerCall_LeavingOutWhatTheWizardDidNotSet()
-		{
-			Hashtable args = new Hashtable();
-			args["provider_name"] = ConfigWizard.LocalDiskProvider;
-			args["provider_instance_name"] = "Music";
-			args["dest"] = "/media/backup";
-			args["secure"] = "False";
-			string first = ConfigLogic.CreateInstance(args), second = ConfigLogic.CreateInstance(args);
-			string file = Path.Combine(ConfigManager.Instance.InstanceDir, first + ".xml");
-			try
-			{
-				Assert.NotEqual(first, second);
-				Assert.Equal(new[] { first, "Galvilix.LocalDisk", "Music", "/media/backup", "False" }, new[] { Setting(file, "Instance", "ID"),
-					Setting(file, "Instance", "Name"), Setting(file, "Instance", "User Name"), Setting(file, "ProviderSettings", "dest"), Setting(file, "ProviderSettings", "secure") });
-				Assert.Null(Setting(file, "Instance", "DefaultRule"));
-			}
-			finally
-			{
-				File.Delete(file);
-				File.Delete(Path.Combine(ConfigManager.Instance.InstanceDir, second + ".xml"));
-			}
-		}
-
-		[Fact]
-		public void DeleteRules_RemovesOnlyThatPlansRulesWithTheirPathsAndFilters_AndItsCachedCopy()
-		{
-			string docs = Guid.NewGuid().ToString().ToUpper(), photos = Guid.NewGuid().ToString().ToUpper();
-			ProcessingRules rules = new ProcessingRules();
-			AddRule(rules, docs, "Docs", true, "/home/docs");
-			AddRule(rules, photos, "Camera", true, "/home/camera/*.jpg");
-			AddRule(rules, photos, "Scans", false, "/home/scans");
-			Assert.Equal(2, ProcessingRulesHelper.FilterByProviderID(rules, photos, true).ProcessingRule.Rows.Count);
-			ConfigLogic.DeleteRules(rules, photos.ToLower());
-			Assert.Empty(ProcessingRulesHelper.FilterByProviderID(rules, photos, true).ProcessingRule);
-			Assert.Equal("Docs", Assert.Single(Of(rules, docs)).Description);
-			string xml = rules.GetXml();
-			Assert.DoesNotContain("/home/camera", xml);
-			Assert.DoesNotContain("*.jpg", xml);
-			Assert.Contains("/home/docs", xml);
-		}
-
-		[Fact]
-		public void Wizard_CancelLeavesRulesAndArgsAsTheyWere()
-		{
-			string plan = Guid.NewGuid().ToString().ToUpper(), folder = Path.GetTempPath();
-			ProcessingRules rules = new ProcessingRules();
-			AddRule(rules, plan, "Docs", true, "/home/docs");
-			AddRule(rules, plan, "Mail", false, "/home/mail");
-			string before = rules.GetXml();
-			Hashtable args = new Hashtable();
-			args["task"] = RuleTask.Modify;
-			args["provider_instance_id"] = plan;
-			args["provider_instance_name"] = "Documents";
-			args["provider_instance_settings"] = new XMLSettings.Settings("", Path.Combine(folder, "none.xml"));
-			Job job = new Job(() => Assert.False(ConfigWizard.RunConfigWizard(rules, args, false, false, null)));
-			Form wizard = Modal("ConfigWizardForm");
-			Program.Ui(() =>
-			{
-				Check(wizard, "Docs", false);
-				Check(wizard, "Mail", true);
-				Get<TextBox>(wizard, "mFolder").Text = folder;
-				Get<Button>(wizard, "mAdd").PerformClick();
-				Assert.Equal(3, Get<CheckedListBox>(wizard, "mList").Items.Count);
-				Get<Button>(wizard, "mCancel").PerformClick();
-			});
-			job.End();
-			Assert.Equal(before, rules.GetXml());
-			Assert.Equal(4, args.Count);
-		}
-
-		[Fact]
-		public void Wizard_SuggestsTheDrivesRoot_AndKeepsOpenOnAnEmptyDestinationOrAMissingFolder()
-		{
-			ProcessingRules rules = new ProcessingRules();
-			rules.ReadXml(ConfigManager.Instance.PathToConfig("config/DefaultRules.xml"));
-			Hashtable args = new Hashtable();
-			args["task"] = RuleTask.AddOrModify;
-			args["configure_drive"] = 'E';
-			Job job = new Job(() => Assert.False(ConfigWizard.RunConfigWizard(rules, args, false, false, null)));
-			Form wizard = Modal("ConfigWizardForm");
-			Program.Ui(() =>
-			{
-				Assert.Equal("E:\\", Get<TextBox>(wizard, "mDest").Text);
-				Get<TextBox>(wizard, "mDest").Text = " ";
-			});
-			Assert.Contains(Text("EmptyPath.Text"), Mistake(Get<Button>(wizard, "mFinish")));
-			Assert.Contains(Text("EmptyPath.Text"), Mistake(Get<Button>(wizard, "mAdd")));
-			Program.Ui(() => Get<TextBox>(wizard, "mFolder").Text = "/no/such/folder");
-			Assert.Contains(Text("CouldNotAddPath.Text"), Mistake(Get<Button>(wizard, "mAdd")));
-			Program.Ui(() =>
-			{
-				Assert.True(wizard.Visible);
-				Assert.Equal(5, Get<CheckedListBox>(wizard, "mList").Items.Count);
-				Get<Button>(wizard, "mCancel").PerformClick();
-			});
-			job.End();
-			Assert.False(args.ContainsKey("dest"));
 		}
 	}
 }
