@@ -1659,12 +1659,14 @@ namespace Galvilix.BMU.Tools
 		{
 			System.Windows.Forms.Timer reminder = new System.Windows.Forms.Timer(components);
 			reminder.Interval = 300000;
-			reminder.Tick += delegate(object sender, EventArgs e)
-			{
-				reminder.Dispose();
-				NotifyIfExpired();
-			};
+			reminder.Tick += new EventHandler(reminder_Tick);
 			reminder.Start();
+		}
+
+		private void reminder_Tick(object sender, EventArgs e)
+		{
+			((System.Windows.Forms.Timer)sender).Dispose();
+			NotifyIfExpired();
 		}
 
 		// Opens the error log of the first plan that has file errors, as the plan panel's error link does.
@@ -1909,8 +1911,14 @@ namespace Galvilix.BMU.Tools
 			// 
 			// mBMUServiceController
 			// 
-			try { this.mBMUServiceController.ServiceName = "BMUService"; }
-			catch (NotImplementedException e) { DBG.ERROR("No service manager: " + e.Message); }
+			try
+			{
+				this.mBMUServiceController.ServiceName = "BMUService";
+			}
+			catch (NotImplementedException e)
+			{
+				DBG.ERROR("No service manager: " + e.Message);
+			}
 			// 
 			// mSuspendBackupsMenuItem
 			// 
