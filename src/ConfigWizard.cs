@@ -30,7 +30,6 @@ namespace Galvilix.BMU.Configuration
 	public static class ConfigWizard
 	{
 		public const string LocalDiskProvider = "Galvilix.LocalDisk", PhotoProvider = "Galvilix.Shutterfly";
-		public const string LocalDiskTypeID = "7C2E51A4-0B6D-4F38-9A17-3E5D8C4B2F60", PhotoTypeID = "B41F7D09-5E2A-4C86-8D3B-6A9E0C1F7245";
 
 		public static bool RunConfigWizard(ProcessingRules rules, Hashtable args, bool firstTime, bool showAllApps, ConfigWizardProviderCreatedEventHandler onCreated)
 		{
@@ -53,7 +52,7 @@ namespace Galvilix.BMU.Configuration
 	{
 		static readonly string[,] sInstanceEntries = {
 			{ "Instance", "Name", "provider_name" }, { "Instance", "User Name", "provider_instance_name" },
-			{ "Instance", "ProviderTypeID", "provider_type_id" }, { "Instance", "DefaultRule", "default_rule_id" },
+			{ "Instance", "DefaultRule", "default_rule_id" },
 			{ "ProviderSettings", "dest", "dest" }, { "ProviderSettings", "secure", "secure" } };
 
 		// Writes instances/<new id>.xml from what the wizard put in args.

@@ -154,7 +154,6 @@ namespace Galvilix.BMU.Configuration
 			if (!mModify)
 			{
 				mArgs["provider_name"] = mPhotos ? ConfigWizard.PhotoProvider : ConfigWizard.LocalDiskProvider;
-				mArgs["provider_type_id"] = mPhotos ? ConfigWizard.PhotoTypeID : ConfigWizard.LocalDiskTypeID;
 				mArgs["provider_instance_name"] = mName.Text.Trim().Length > 0 ? mName.Text.Trim() : LastName(dest);
 				mArgs["dest"] = dest;
 				mArgs["secure"] = Boolean.FalseString;

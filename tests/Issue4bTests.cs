@@ -239,8 +239,8 @@ namespace GalleVia.Tests
 					string file = Assert.Single(s.NewPlanFiles());
 					string id = Setting(file, "Instance", "ID");
 					Assert.Equal(Path.GetFileNameWithoutExtension(file), id);
-					Assert.Equal(new[] { "Galvilix.LocalDisk", "Projects", ConfigWizard.LocalDiskTypeID, MyDocumentsRule, dest, "False" }, new[] {
-						Setting(file, "Instance", "Name"), Setting(file, "Instance", "User Name"), Setting(file, "Instance", "ProviderTypeID"),
+					Assert.Equal(new[] { "Galvilix.LocalDisk", "Projects", MyDocumentsRule, dest, "False" }, new[] {
+						Setting(file, "Instance", "Name"), Setting(file, "Instance", "User Name"),
 						Setting(file, "Instance", "DefaultRule"), Setting(file, "ProviderSettings", "dest"), Setting(file, "ProviderSettings", "secure") });
 					List<Rule> planRules = Of(Saved(), id);
 					Assert.Equal(7, planRules.Count);
@@ -305,7 +305,6 @@ namespace GalleVia.Tests
 				job.End();
 				string file = Assert.Single(s.NewPlanFiles());
 				Assert.Equal("Galvilix.Shutterfly", Setting(file, "Instance", "Name"));
-				Assert.Equal(ConfigWizard.PhotoTypeID, Setting(file, "Instance", "ProviderTypeID"));
 				List<Rule> planRules = Of(Saved(), Setting(file, "Instance", "ID"));
 				Assert.Equal(new[] { "My Pictures" }, planRules.FindAll(r => r.Enabled).ConvertAll(r => r.Description).ToArray());
 				Program.WaitFor(() => s.Panels().Length == 2 && ((BackupDestinationActivityPanel)s.List.GetSelectedPanel()).DestinationName == Text("SharedPhotos.Text"), "the photo plan's panel");
