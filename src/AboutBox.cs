@@ -25,7 +25,7 @@ namespace Galvilix.BMU.Tools
 				+ strings.GetString("AboutMessageCopyright.Text");
 			Button ok = new Button();
 			ok.SetBounds(228, 104, 80, 26);
-			ok.Text = "OK";
+			ok.Text = strings.GetString("OK.Text");
 			ok.DialogResult = DialogResult.OK;
 			Controls.AddRange(new Control[] { info, ok });
 			AcceptButton = ok;

@@ -10,24 +10,26 @@ namespace Galvilix.BMU.Tools
 	// the plan file in the temp folder (the shell copies it over the plan); Cancel writes nothing.
 	public class ConfigProviderForm : Form
 	{
-		readonly XMLSettings.Settings mSettings;
-		readonly TextBox mName, mDest;
-		readonly CheckBox mSecure;
-		XMLSettings.Settings mResult;
+		private readonly XMLSettings.Settings mSettings;
+		private readonly TextBox mName;
+		private readonly TextBox mDest;
+		private readonly CheckBox mSecure;
+		private XMLSettings.Settings mResult;
 
 		public ConfigProviderForm(XMLSettings.Settings settings)
 		{
 			mSettings = settings;
 			Text = ConfigWizardForm.Strings.GetString("ChangeSelectedSettings.Text");
 			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = MinimizeBox = false;
+			MaximizeBox = false;
+			MinimizeBox = false;
 			StartPosition = FormStartPosition.CenterScreen;
 			ClientSize = new Size(460, 170);
 			ConfigWizardForm.Put(this, new Label(), null, 12, 12, 436, "BackupName.Text");
 			mName = ConfigWizardForm.Put(this, new TextBox(), "mName", 12, 30, 436, null);
 			ConfigWizardForm.Put(this, new Label(), null, 12, 60, 436, "BackupToFolder.Text");
 			mDest = ConfigWizardForm.Put(this, new TextBox(), "mDest", 12, 78, 350, null);
-			ConfigWizardForm.Put(this, new Button(), null, 368, 77, 80, "Browse.Text").Click += delegate { ConfigWizardForm.Browse(mDest); };
+			ConfigWizardForm.Put(this, new Button(), null, 368, 77, 80, "Browse.Text").Click += new EventHandler(mBrowse_Click);
 			mSecure = ConfigWizardForm.Put(this, new CheckBox(), "mSecure", 12, 106, 436, "SecureBackup.Text");
 			AcceptButton = ConfigWizardForm.Put(this, new Button(), "mOK", 282, 136, 80, "OK.Text");
 			((Button)AcceptButton).Click += new EventHandler(mOK_Click);
@@ -38,7 +40,12 @@ namespace Galvilix.BMU.Tools
 			mSecure.Checked = Convert.ToBoolean(settings.GetSettingStr("ProviderSettings", "secure", Boolean.FalseString));
 		}
 
-		void mOK_Click(object sender, EventArgs e)
+		private void mBrowse_Click(object sender, EventArgs e)
+		{
+			ConfigWizardForm.Browse(mDest);
+		}
+
+		private void mOK_Click(object sender, EventArgs e)
 		{
 			if (mDest.Text.Trim().Length == 0)
 			{
@@ -54,6 +61,9 @@ namespace Galvilix.BMU.Tools
 			DialogResult = DialogResult.OK;
 		}
 
-		public XMLSettings.Settings GetSettingsResult() { return mResult; }
+		public XMLSettings.Settings GetSettingsResult()
+		{
+			return mResult;
+		}
 	}
 }

@@ -29,7 +29,8 @@ namespace Galvilix.BMU.Configuration
 	// not called here: the shell calls it itself once it has created the plan's file and saved its rules.
 	public static class ConfigWizard
 	{
-		public const string LocalDiskProvider = "Galvilix.LocalDisk", PhotoProvider = "Galvilix.Shutterfly";
+		public const string LocalDiskProvider = "Galvilix.LocalDisk";
+		public const string PhotoProvider = "Galvilix.Shutterfly";
 
 		public static bool RunConfigWizard(ProcessingRules rules, Hashtable args, bool firstTime, bool showAllApps, ConfigWizardProviderCreatedEventHandler onCreated)
 		{
@@ -41,7 +42,7 @@ namespace Galvilix.BMU.Configuration
 			return Run(rules, args, true);
 		}
 
-		static bool Run(ProcessingRules rules, Hashtable args, bool photos)
+		private static bool Run(ProcessingRules rules, Hashtable args, bool photos)
 		{
 			using (ConfigWizardForm form = new ConfigWizardForm(rules, args, photos))
 				return form.ShowDialog() == DialogResult.OK;
@@ -50,10 +51,12 @@ namespace Galvilix.BMU.Configuration
 
 	public static class ConfigLogic
 	{
-		static readonly string[,] sInstanceEntries = {
-			{ "Instance", "Name", "provider_name" }, { "Instance", "User Name", "provider_instance_name" },
+		private static readonly string[,] sInstanceEntries = {
+			{ "Instance", "Name", "provider_name" },
+			{ "Instance", "User Name", "provider_instance_name" },
 			{ "Instance", "DefaultRule", "default_rule_id" },
-			{ "ProviderSettings", "dest", "dest" }, { "ProviderSettings", "secure", "secure" } };
+			{ "ProviderSettings", "dest", "dest" },
+			{ "ProviderSettings", "secure", "secure" } };
 
 		// Writes instances/<new id>.xml from what the wizard put in args.
 		public static string CreateInstance(Hashtable args)
@@ -70,7 +73,8 @@ namespace Galvilix.BMU.Configuration
 
 		public static void DeleteRules(ProcessingRules rules, string providerInstanceId)
 		{
-			Guid id = new Guid(providerInstanceId), owner;
+			Guid id = new Guid(providerInstanceId);
+			Guid owner;
 			foreach (ProcessingRules.ProcessingRuleRow rule in rules.ProcessingRule)
 				if (Guid.TryParse(rule.ProviderID, out owner) && owner == id)
 					rule.Delete();

@@ -18,19 +18,39 @@ namespace Galvilix.BMU.Configuration
 	internal class ConfigWizardForm : Form
 	{
 		internal static readonly ResourceManager Strings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", typeof(ConfigWizardForm).Assembly);
-		readonly ProcessingRules mRules;
-		readonly Hashtable mArgs;
-		readonly bool mModify, mPhotos;
-		readonly TextBox mName, mDest, mFolder;
-		readonly CheckedListBox mList;
+		private readonly ProcessingRules mRules;
+		private readonly Hashtable mArgs;
+		private readonly bool mModify;
+		private readonly bool mPhotos;
+		private readonly TextBox mName;
+		private readonly TextBox mDest;
+		private readonly TextBox mFolder;
+		private readonly CheckedListBox mList;
 
-		sealed class Item
+		private sealed class Item
 		{
-			public ProcessingRules.ProcessingRuleRow Rule;
-			public string Folder;
+			private ProcessingRules.ProcessingRuleRow mRule;
+			private string mFolder;
+
+			public Item(ProcessingRules.ProcessingRuleRow rule, string folder)
+			{
+				mRule = rule;
+				mFolder = folder;
+			}
+
+			public ProcessingRules.ProcessingRuleRow Rule
+			{
+				get { return mRule; }
+			}
+
+			public string Folder
+			{
+				get { return mFolder; }
+			}
+
 			public override string ToString()
 			{
-				return Rule == null ? Folder : Rule.Description + " (" + SpecialPaths.GetSpecialPath(String.Join(", ", ProcessingRulesHelper.GetPathsForRule(Rule))) + ")";
+				return mRule == null ? mFolder : mRule.Description + " (" + SpecialPaths.GetSpecialPath(String.Join(", ", ProcessingRulesHelper.GetPathsForRule(mRule))) + ")";
 			}
 		}
 
@@ -42,7 +62,8 @@ namespace Galvilix.BMU.Configuration
 			mModify = args["task"] is RuleTask && (RuleTask)args["task"] == RuleTask.Modify;
 			Text = Strings.GetString(mModify ? "ChangeSelectedFiles.Text" : photos ? "SharePhotos.Text" : "CreateBackup.Text");
 			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = MinimizeBox = false;
+			MaximizeBox = false;
+			MinimizeBox = false;
 			StartPosition = FormStartPosition.CenterScreen;
 			ClientSize = new Size(460, 372);
 			Put(this, new Label(), null, 12, 12, 436, "BackupName.Text");
@@ -50,13 +71,13 @@ namespace Galvilix.BMU.Configuration
 			Put(this, new Label(), null, 12, 60, 436, "BackupToFolder.Text");
 			mDest = Put(this, new TextBox(), "mDest", 12, 78, 350, null);
 			Button browse = Put(this, new Button(), null, 368, 77, 80, "Browse.Text");
-			browse.Click += delegate { Browse(mDest); };
+			browse.Click += new EventHandler(mBrowseDest_Click);
 			Put(this, new Label(), null, 12, 108, 436, "BackupTheseFolders.Text");
 			mList = Put(this, new CheckedListBox(), "mList", 12, 126, 436, null);
 			mList.Height = 150;
 			mList.CheckOnClick = true;
 			mFolder = Put(this, new TextBox(), "mFolder", 12, 286, 264, null);
-			Put(this, new Button(), null, 282, 285, 80, "Browse.Text").Click += delegate { Browse(mFolder); };
+			Put(this, new Button(), null, 282, 285, 80, "Browse.Text").Click += new EventHandler(mBrowseFolder_Click);
 			Put(this, new Button(), "mAdd", 368, 285, 80, "AddFolder.Text").Click += new EventHandler(mAdd_Click);
 			Label space = Put(this, new Label(), null, 12, 316, 436, null);
 			AcceptButton = Put(this, new Button(), "mFinish", 282, 338, 80, "Finish.Text");
@@ -68,7 +89,8 @@ namespace Galvilix.BMU.Configuration
 			{
 				mName.Text = (string)args["provider_instance_name"];
 				mDest.Text = ((XMLSettings.Settings)args["provider_instance_settings"]).GetSettingStr("ProviderSettings", "dest", "");
-				mName.ReadOnly = mDest.ReadOnly = true;
+				mName.ReadOnly = true;
+				mDest.ReadOnly = true;
 				browse.Enabled = false;
 				SpaceInfo info = args["space_info"] as SpaceInfo;
 				if (info != null && info.IsKnown)
@@ -84,7 +106,15 @@ namespace Galvilix.BMU.Configuration
 			// New photo plans start with the pictures folder only; other plans with the rules' own choice.
 			foreach (ProcessingRules.ProcessingRuleRow rule in rules.ProcessingRule)
 				if (String.Equals(rule.Action, "Include", StringComparison.OrdinalIgnoreCase))
-					mList.Items.Add(new Item { Rule = rule }, photos && !mModify ? Array.Exists(ProcessingRulesHelper.GetPathsForRule(rule), p => p.IndexOf("%MyPictures%", StringComparison.OrdinalIgnoreCase) >= 0) : rule.Enabled);
+					mList.Items.Add(new Item(rule, null), photos && !mModify ? IsPicturesRule(rule) : rule.Enabled);
+		}
+
+		private static bool IsPicturesRule(ProcessingRules.ProcessingRuleRow rule)
+		{
+			foreach (string path in ProcessingRulesHelper.GetPathsForRule(rule))
+				if (path.IndexOf("%MyPictures%", StringComparison.OrdinalIgnoreCase) >= 0)
+					return true;
+			return false;
 		}
 
 		internal static T Put<T>(Control parent, T control, string name, int x, int y, int width, string textKey) where T : Control
@@ -108,13 +138,23 @@ namespace Galvilix.BMU.Configuration
 			}
 		}
 
-		static string LastName(string path)
+		private static string LastName(string path)
 		{
 			string name = Path.GetFileName(path.TrimEnd('/', '\\'));
 			return name.Length > 0 ? name : path;
 		}
 
-		void mAdd_Click(object sender, EventArgs e)
+		private void mBrowseDest_Click(object sender, EventArgs e)
+		{
+			Browse(mDest);
+		}
+
+		private void mBrowseFolder_Click(object sender, EventArgs e)
+		{
+			Browse(mFolder);
+		}
+
+		private void mAdd_Click(object sender, EventArgs e)
 		{
 			string folder = SpecialPaths.GetSpecialPath(mFolder.Text.Trim());
 			if (folder.Length == 0)
@@ -123,12 +163,12 @@ namespace Galvilix.BMU.Configuration
 				MessageBox.Show(this, Strings.GetString("CouldNotAddPath.Text"));
 			else
 			{
-				mList.SetItemChecked(mList.Items.Add(new Item { Folder = Path.GetFullPath(folder) }), true);
+				mList.SetItemChecked(mList.Items.Add(new Item(null, Path.GetFullPath(folder))), true);
 				mFolder.Text = "";
 			}
 		}
 
-		void mFinish_Click(object sender, EventArgs e)
+		private void mFinish_Click(object sender, EventArgs e)
 		{
 			string dest = mDest.Text.Trim();
 			if (dest.Length == 0)

@@ -31,7 +31,10 @@ namespace Galvilix.BMU.Tools
 			mHideTimer.Tick += new EventHandler(mHideTimer_Tick);
 		}
 
-		protected override bool ShowWithoutActivation { get { return true; } }
+		protected override bool ShowWithoutActivation
+		{
+			get { return true; }
+		}
 
 		public string Message
 		{

@@ -7,26 +7,40 @@ namespace Galvilix.BMU.Tools
 	// Sorts the error log's ListView by the text of one column, ignoring case.
 	public class ErrorLogColumnSorter : IComparer
 	{
-		public int SortColumn { get; set; }
-		public SortOrder Order { get; set; }
+		private int mSortColumn;
+		private SortOrder mOrder;
 
 		public ErrorLogColumnSorter()
 		{
-			SortColumn = 0;
-			Order = SortOrder.None;
+			mSortColumn = 0;
+			mOrder = SortOrder.None;
+		}
+
+		public int SortColumn
+		{
+			get { return mSortColumn; }
+			set { mSortColumn = value; }
+		}
+
+		public SortOrder Order
+		{
+			get { return mOrder; }
+			set { mOrder = value; }
 		}
 
 		public int Compare(object x, object y)
 		{
-			if (Order == SortOrder.None) return 0;
+			if (mOrder == SortOrder.None)
+				return 0;
 			int result = string.Compare(CellText(x as ListViewItem), CellText(y as ListViewItem), StringComparison.CurrentCultureIgnoreCase);
-			return Order == SortOrder.Descending ? -result : result;
+			return mOrder == SortOrder.Descending ? -result : result;
 		}
 
-		string CellText(ListViewItem item)
+		private string CellText(ListViewItem item)
 		{
-			if (item == null || SortColumn < 0 || SortColumn >= item.SubItems.Count) return string.Empty;
-			return item.SubItems[SortColumn].Text;
+			if (item == null || mSortColumn < 0 || mSortColumn >= item.SubItems.Count)
+				return string.Empty;
+			return item.SubItems[mSortColumn].Text;
 		}
 	}
 }

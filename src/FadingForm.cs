@@ -4,7 +4,12 @@ using System.Windows.Forms;
 namespace Galvilix.BMU.Tools
 {
 	// Where an alert's first link leads; NONE only hides the alert.
-	public enum LinkType { NONE, GOTO_DASHBOARD, GOTO_CONFIGUREWIZARD }
+	public enum LinkType
+	{
+		NONE,
+		GOTO_DASHBOARD,
+		GOTO_CONFIGUREWIZARD
+	}
 
 	// An alert window that starts transparent and is shown without taking the focus. FadeIn brings it up; after
 	// WindowLifetime milliseconds (0: no limit) it fades out and closes, unless Persist keeps it fully shown.
@@ -14,6 +19,8 @@ namespace Galvilix.BMU.Tools
 		private Timer mLifetimeTimer = new Timer();
 		private double mTargetOpacity;
 		private bool mPersist;
+		private int mWindowLifetime;
+		private LinkType mLink1Type;
 
 		public FadingForm()
 		{
@@ -23,11 +30,22 @@ namespace Galvilix.BMU.Tools
 			mLifetimeTimer.Tick += new EventHandler(mLifetimeTimer_Tick);
 		}
 
-		public int WindowLifetime { get; set; }
+		public int WindowLifetime
+		{
+			get { return mWindowLifetime; }
+			set { mWindowLifetime = value; }
+		}
 
-		public LinkType Link1Type { get; set; }
+		public LinkType Link1Type
+		{
+			get { return mLink1Type; }
+			set { mLink1Type = value; }
+		}
 
-		protected override bool ShowWithoutActivation { get { return true; } }
+		protected override bool ShowWithoutActivation
+		{
+			get { return true; }
+		}
 
 		public void FadeIn()
 		{

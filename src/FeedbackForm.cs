@@ -11,10 +11,10 @@ namespace Galvilix.BMU.Tools
 	/// <summary>Takes the user's message and e-mail address; the report carries them and the attached information.</summary>
 	public class FeedbackForm : Form
 	{
-		readonly List<string[]> mInfo = new List<string[]>();
-		readonly TextBox mMessageTextBox = new TextBox();
-		readonly TextBox mEmailTextBox = new TextBox();
-		readonly Button mOKButton = new Button();
+		private readonly List<string[]> mInfo = new List<string[]>();
+		private readonly TextBox mMessageTextBox = new TextBox();
+		private readonly TextBox mEmailTextBox = new TextBox();
+		private readonly Button mOKButton = new Button();
 
 		public FeedbackForm()
 		{
@@ -31,21 +31,26 @@ namespace Galvilix.BMU.Tools
 			mMessageTextBox.SetBounds(12, 34, 396, 160);
 			mMessageTextBox.Multiline = true;
 			mMessageTextBox.ScrollBars = ScrollBars.Vertical;
-			mMessageTextBox.TextChanged += delegate { mOKButton.Enabled = mMessageTextBox.Text.Trim().Length > 0; };
+			mMessageTextBox.TextChanged += new EventHandler(mMessageTextBox_TextChanged);
 			Label emailLabel = new Label();
 			emailLabel.SetBounds(12, 204, 396, 20);
 			emailLabel.Text = strings.GetString("FeedbackEmail.Text");
 			mEmailTextBox.SetBounds(12, 226, 396, 22);
 			mOKButton.SetBounds(240, 262, 80, 26);
-			mOKButton.Text = "OK";
+			mOKButton.Text = strings.GetString("OK.Text");
 			mOKButton.Enabled = false;
 			mOKButton.DialogResult = DialogResult.OK;
 			Button cancel = new Button();
 			cancel.SetBounds(328, 262, 80, 26);
-			cancel.Text = "Cancel";
+			cancel.Text = strings.GetString("Cancel.Text");
 			cancel.DialogResult = DialogResult.Cancel;
 			Controls.AddRange(new Control[] { messageLabel, mMessageTextBox, emailLabel, mEmailTextBox, mOKButton, cancel });
 			CancelButton = cancel;
+		}
+
+		private void mMessageTextBox_TextChanged(object sender, EventArgs e)
+		{
+			mOKButton.Enabled = mMessageTextBox.Text.Trim().Length > 0;
 		}
 
 		public ErrorReport Report
@@ -61,6 +66,9 @@ namespace Galvilix.BMU.Tools
 			}
 		}
 
-		public void AddInfo(string title, string text) { mInfo.Add(new string[] { title, text }); }
+		public void AddInfo(string title, string text)
+		{
+			mInfo.Add(new string[] { title, text });
+		}
 	}
 }

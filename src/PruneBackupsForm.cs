@@ -43,12 +43,12 @@ namespace Galvilix.BMU.Tools
 			Button ok = new Button();
 			ok.SetBounds(348, 302, 75, 26);
 			ok.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			ok.Text = "OK";
+			ok.Text = resourcesFormStrings.GetString("OK.Text");
 			ok.Click += new EventHandler(mOkButton_Click);
 			Button cancel = new Button();
 			cancel.SetBounds(433, 302, 75, 26);
 			cancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			cancel.Text = "Cancel";
+			cancel.Text = resourcesFormStrings.GetString("Cancel.Text");
 			cancel.DialogResult = DialogResult.Cancel;
 			Controls.AddRange(new Control[] { warning, mListView, ok, cancel });
 			AcceptButton = ok;

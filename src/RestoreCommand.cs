@@ -17,52 +17,94 @@ namespace Galvilix.BMU.BusinessLogic
 	public class ProgressEventArgs : EventArgs
 	{
 		// Progress: one item done.
-		public enum EventType { Progress, Message, Error, Complete, Cancelled }
+		public enum EventType
+		{
+			Progress,
+			Message,
+			Error,
+			Complete,
+			Cancelled
+		}
+
+		private EventType mType;
+		private string mMessage;
 
 		public ProgressEventArgs(EventType type, string message)
 		{
-			Type = type;
-			Message = message;
+			mType = type;
+			mMessage = message;
 		}
 
-		public EventType Type { get; private set; }
-		public string Message { get; private set; }
+		public EventType Type
+		{
+			get { return mType; }
+		}
+
+		public string Message
+		{
+			get { return mMessage; }
+		}
 	}
 
 	public class RestoreProgressEventArgs : ProgressEventArgs
 	{
+		private string mFileName;
+		private ResultCode mResult;
+
 		public RestoreProgressEventArgs(EventType type, string fileName, ResultCode result, string message) : base(type, message)
 		{
-			FileName = fileName;
-			Result = result;
+			mFileName = fileName;
+			mResult = result;
 		}
 
-		public string FileName { get; private set; }
-		public ResultCode Result { get; private set; }
+		public string FileName
+		{
+			get { return mFileName; }
+		}
+
+		public ResultCode Result
+		{
+			get { return mResult; }
+		}
 	}
 
 	// A file to put back at FileName from the stored copy of Instance.
 	public class RestoreItem
 	{
+		private IBackupProvider mProvider;
+		private string mFileName;
+		private FileInstance mInstance;
+
 		public RestoreItem(IBackupProvider provider, string fileName, FileInstance instance)
 		{
-			Provider = provider;
-			FileName = fileName;
-			Instance = instance;
+			mProvider = provider;
+			mFileName = fileName;
+			mInstance = instance;
 		}
 
-		public IBackupProvider Provider { get; private set; }
-		public string FileName { get; private set; }
-		public FileInstance Instance { get; private set; }
+		public IBackupProvider Provider
+		{
+			get { return mProvider; }
+		}
+
+		public string FileName
+		{
+			get { return mFileName; }
+		}
+
+		public FileInstance Instance
+		{
+			get { return mInstance; }
+		}
 	}
 
 	// Copies the items' stored copies back on a thread of its own. An existing file is kept: the copy goes beside it.
 	// Losing the engine cancels the rest.
 	public class RestoreCommand
 	{
-		readonly ArrayList mItems;
-		readonly IBackupProvider mProvider;
-		readonly ResourceManager mStrings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", Assembly.GetExecutingAssembly());
+		private readonly ArrayList mItems;
+		private readonly IBackupProvider mProvider;
+		private readonly ResourceManager mStrings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", Assembly.GetExecutingAssembly());
 
 		public event ProgressEventHandler Notify;
 
@@ -74,10 +116,12 @@ namespace Galvilix.BMU.BusinessLogic
 
 		public void Run()
 		{
-			new Thread(Restore) { IsBackground = true }.Start();
+			Thread thread = new Thread(new ThreadStart(Restore));
+			thread.IsBackground = true;
+			thread.Start();
 		}
 
-		void Restore()
+		private void Restore()
 		{
 			foreach (RestoreItem item in mItems)
 			{
@@ -110,7 +154,7 @@ namespace Galvilix.BMU.BusinessLogic
 			Raise(new ProgressEventArgs(ProgressEventArgs.EventType.Complete, ""));
 		}
 
-		void Raise(ProgressEventArgs args)
+		private void Raise(ProgressEventArgs args)
 		{
 			if (Notify != null)
 				Notify(this, args);

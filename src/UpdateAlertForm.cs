@@ -10,15 +10,16 @@ namespace Galvilix.BMU.Tools
 	// The pop-up that tells of a new version: its description and version, and a link to its download page.
 	public class UpdateAlertForm : DevComponents.DotNetBar.Balloon
 	{
-		readonly Label mDescriptionLabel = new Label(), mVersionLabel = new Label();
-		readonly LinkLabel mLink = new LinkLabel();
-		readonly ResourceManager mStrings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", Assembly.GetExecutingAssembly());
-		string mUrl;
+		private readonly Label mDescriptionLabel = new Label();
+		private readonly Label mVersionLabel = new Label();
+		private readonly LinkLabel mLink = new LinkLabel();
+		private readonly ResourceManager mStrings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", Assembly.GetExecutingAssembly());
+		private string mUrl;
 
 		public UpdateAlertForm()
 		{
 			BackColor = SystemColors.Info;
-			Paint += delegate(object sender, PaintEventArgs e) { e.Graphics.DrawRectangle(SystemPens.WindowFrame, 0, 0, Width - 1, Height - 1); };
+			Paint += new PaintEventHandler(UpdateAlertForm_Paint);
 			ClientSize = new Size(280, 120);
 			Label title = new Label();
 			title.SetBounds(8, 8, 264, 18);
@@ -28,23 +29,41 @@ namespace Galvilix.BMU.Tools
 			mVersionLabel.SetBounds(8, 76, 264, 16);
 			mLink.SetBounds(8, 96, 264, 18);
 			mLink.Text = mStrings.GetString("ClickHereForMoreInfo.Text");
-			mLink.LinkClicked += delegate
-			{
-				try
-				{
-					InternetBrowser.LaunchBrowser(mUrl);
-				}
-				catch (Exception ex)
-				{
-					DBG.ERROR(ex.ToString());
-				}
-				Close();
-			};
+			mLink.LinkClicked += new LinkLabelLinkClickedEventHandler(mLink_LinkClicked);
 			Controls.AddRange(new Control[] { title, mDescriptionLabel, mVersionLabel, mLink });
 		}
 
-		public string Description { set { mDescriptionLabel.Text = value; } }
-		public string URL { set { mUrl = value; } }
-		public string Version { set { mVersionLabel.Text = String.Format(mStrings.GetString("AboutMessageVersion.Text"), value); } }
+		private void UpdateAlertForm_Paint(object sender, PaintEventArgs e)
+		{
+			e.Graphics.DrawRectangle(SystemPens.WindowFrame, 0, 0, Width - 1, Height - 1);
+		}
+
+		private void mLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		{
+			try
+			{
+				InternetBrowser.LaunchBrowser(mUrl);
+			}
+			catch (Exception ex)
+			{
+				DBG.ERROR(ex.ToString());
+			}
+			Close();
+		}
+
+		public string Description
+		{
+			set { mDescriptionLabel.Text = value; }
+		}
+
+		public string URL
+		{
+			set { mUrl = value; }
+		}
+
+		public string Version
+		{
+			set { mVersionLabel.Text = String.Format(mStrings.GetString("AboutMessageVersion.Text"), value); }
+		}
 	}
 }
