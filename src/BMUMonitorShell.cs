@@ -953,6 +953,8 @@ namespace Galvilix.BMU.Tools
 				XMLSettings.Settings tempSettings = configForm.GetSettingsResult();
 				System.IO.File.Copy(tempSettings.XMLFileName, pathToSettings, true);
 				EngineController.ConfigMessageSink(id);
+				if (mGartelixMain != null)
+					mGartelixMain.ReloadPanel(id);
 			}
 			configForm = null;
 

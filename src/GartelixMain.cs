@@ -546,6 +546,27 @@ namespace Galvilix.BMU.Tools
 			RemoveDetailPanel(messageSinkId);
 		}
 
+		/// <summary>
+		/// The engine has reloaded the plan from its settings: its panel is built again in its
+		/// place and selected, so the new name and padlock show at once.
+		/// </summary>
+		public void ReloadPanel(Guid messageSinkId)
+		{
+			foreach (BackupDestinationActivityPanel old in mMessageSinkPanelListBox.Controls)
+			{
+				if (old.MessageSinkController.GetMessageSinkId() == messageSinkId)
+				{
+					int index = mMessageSinkPanelListBox.Controls.GetChildIndex(old);
+					RemoveDetailPanel(messageSinkId);
+					old.Dispose();
+					BackupDestinationActivityPanel panel = AddDetailPanel(mShell.EngineController.GetMessageSinkControllerById(messageSinkId));
+					mMessageSinkPanelListBox.Controls.SetChildIndex(panel, index);
+					mMessageSinkPanelListBox.SelectPanel(panel);
+					return;
+				}
+			}
+		}
+
 		private void RegisterEngineControllerDelegates()
 		{
 			mShell.EngineController.OnStatusChanged += mOnStatusChangedDelegate;
