@@ -29,7 +29,8 @@ namespace DevComponents.DotNetBar
 		}
 	}
 
-	public class ExplorerBar : Control, ISupportInitialize
+	// Scrolls when its groups are taller than it.
+	public class ExplorerBar : ScrollableControl, ISupportInitialize
 	{
 		struct Hit
 		{
@@ -52,6 +53,7 @@ namespace DevComponents.DotNetBar
 			SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint
 				| ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
 			mGroups.ListChanged = delegate { RecalcLayout(); };
+			AutoScroll = true;
 		}
 
 		public SubItemsCollection Groups { get { return mGroups; } }
@@ -101,6 +103,7 @@ namespace DevComponents.DotNetBar
 				}
 				y += Gap + 4;
 			}
+			AutoScrollMinSize = new Size(0, y);
 			Invalidate();
 		}
 
@@ -120,6 +123,7 @@ namespace DevComponents.DotNetBar
 		{
 			base.OnPaint(e);
 			Graphics g = e.Graphics;
+			g.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
 			foreach (KeyValuePair<ExplorerBarGroupItem, Rectangle> body in mBodies)
 			{
 				ElementStyle bs = body.Key.BackStyle;
@@ -176,6 +180,7 @@ namespace DevComponents.DotNetBar
 
 		BaseItem HitTest(Point p)
 		{
+			p.Offset(-AutoScrollPosition.X, -AutoScrollPosition.Y);
 			foreach (Hit hit in mHits)
 				if (hit.Bounds.Contains(p))
 					return hit.Item;
