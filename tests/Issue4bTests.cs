@@ -291,7 +291,10 @@ namespace GalleVia.Tests
 			{
 				s.Show(1);
 				string dest = s.Dir();
-				Job job = new Job(() => Click(s.Main, "mSharePhotosButtonItem_Click"));
+				// The last row, Share photos, is below the bar's bottom at the window's size: scrolled to the end, it is just above it.
+				ExplorerBar bar = (ExplorerBar)Program.Field(s.Main, "mExplorerBarMenu");
+				Job job = new Job(() => { bar.AutoScrollPosition = new System.Drawing.Point(0, bar.AutoScrollMinSize.Height);
+					typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 40, bar.ClientSize.Height - 25, 0) }); });
 				Form wizard = Modal("ConfigWizardForm");
 				Program.Ui(() =>
 				{
@@ -381,6 +384,7 @@ namespace GalleVia.Tests
 				});
 				job.End();
 				Assert.Equal(before, File.ReadAllText(photos.File));
+				int place = Array.FindIndex(s.Panels(), p => p.DestinationName == "Photos");
 				job = new Job(() => Click(s.Main, "mChangeSelectedSettingsButtonItem_Click"));
 				form = Modal("ConfigProviderForm");
 				Program.Ui(() =>
@@ -394,6 +398,8 @@ namespace GalleVia.Tests
 				Assert.Equal(new[] { photos.Id, "Holiday photos", dest, "True" }, new[] { Setting(photos.File, "Instance", "ID"),
 					Setting(photos.File, "Instance", "User Name"), Setting(photos.File, "ProviderSettings", "dest"), Setting(photos.File, "ProviderSettings", "secure") });
 				Assert.Equal("Holiday photos", s.Shell.EngineController.GetMessageSinkControllerById(new Guid(photos.Id)).GetName());
+				Program.Ui(() => Assert.Equal(new object[] { "Holiday photos", 2, s.Panels()[place], "Holiday photos", true, true }, new object[] { s.Panels()[place].DestinationName, s.Panels().Length, s.List.GetSelectedPanel(),
+					((ExplorerBarGroupItem)Program.Field(s.Main, "mProviderInstanceGroup")).Text, ((ButtonItem)Program.Field(s.Main, "mChangePasswordButtonItem")).Visible, ((Control)Program.Field(s.Panels()[place], "mEncryptedImage")).Visible }));
 				Assert.Equal("Documents", Setting(docs.File, "Instance", "User Name"));
 				File.Delete(Path.Combine(Path.GetTempPath(), Path.GetFileName(photos.File)));
 			}
