@@ -136,7 +136,7 @@ namespace Galvilix.BMU.Tools
 			this.mHelpLinkLabel.TabIndex = 5;
 			this.mHelpLinkLabel.TabStop = true;
 			this.mHelpLinkLabel.Text = "Help";
-			this.mHelpLinkLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.mHelpLinkLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.mHelpLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.mHelpLinkLabel_LinkClicked);
 	
 			this.radioButton1.FlatStyle = System.Windows.Forms.FlatStyle.System;
@@ -156,7 +156,6 @@ namespace Galvilix.BMU.Tools
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.CancelButton = this.mCancelButton;
 			this.ClientSize = new System.Drawing.Size(432, 326);
-			this.ControlBox = false;
 			this.Controls.Add(this.mHelpLinkLabel);
 			this.Controls.Add(this.mCancelButton);
 			this.Controls.Add(this.mOKButton);
@@ -168,6 +167,7 @@ namespace Galvilix.BMU.Tools
 			this.Controls.Add(this.radioButton1);
 			this.Controls.Add(this.mBuySpaceRadioButton);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.ControlBox = false;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.Name = "OutOfSpaceForm";

@@ -273,6 +273,7 @@ namespace GalleVia.Tests
 				File.WriteAllBytes(Path.Combine(source, "p3.jpg"), new byte[30000]);
 				Program.Ui(delegate() { mShell.DoVerifyBackups(); });
 				Program.WaitFor(() => Label(plan, "mStatusLabel").StartsWith(Text("Paused.Text") + String.Format(Text("UserIntervention.Text"), "\n")), "the paused panel asking for the user");
+				Assert.StartsWith(Text("Paused.Text") + "\n", Label(plan, "mStatusLabel"));
 				IMessageSinkController sink = Sink(plan);
 				Assert.Equal(StatusCode.Paused | StatusCode.PausedMask | StatusCode.ErrDestSpaceFull | StatusCode.UIRMask, sink.GetStatus());
 				Assert.IsType<OutOfSpaceUserInterventionTask>(Assert.Single(((ProxyMessageSinkController)sink).HUD.GetUserInterventionTasks()));
@@ -281,15 +282,18 @@ namespace GalleVia.Tests
 
 				// Clicking the balloon opens the out-of-space choices; the user makes room and the plan goes on.
 				bool asked = false;
+				bool fits = false;
 				OnDialog<OutOfSpaceForm>(form =>
 				{
 					asked = true;
+					fits = form.ClientRectangle.Contains(((Button)Program.Field(form, "mOKButton")).Bounds) && form.ClientRectangle.Contains(((Button)Program.Field(form, "mCancelButton")).Bounds);
 					File.Delete(Path.Combine(source, "p3.jpg"));
 					((RadioButton)Program.Field(form, "radioButton1")).Checked = true;
 					form.DialogResult = DialogResult.OK;
 				});
 				Program.Ui(delegate() { typeof(BMUMonitorShell).GetMethod("mNotifyIcon_BalloonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mShell, new object[] { mShell.NotifyIcon, new NotifyIconExOnClickBalloonArgs(new Guid(plan.Id)) }); });
 				Assert.True(asked);
+				Assert.True(fits, "OK and Cancel lie inside the Out of Space window");
 				Program.WaitFor(() => ShowsComplete(plan) && sink.GetStatus() == (StatusCode.Idle | StatusCode.IdleMask), "the resumed plan to complete");
 				Assert.Empty(((ProxyMessageSinkController)sink).HUD.GetUserInterventionTasks());
 			}
