@@ -108,6 +108,7 @@ namespace GalleVia.Tests
 			});
 			Program.Ui(() => mShell.DoAbout());
 			Assert.Contains(typeof(BMUMonitorShell).Assembly.GetName().Version.ToString(), text);
+			Assert.NotEqual(new Version(0, 0, 0, 0), typeof(BMUMonitorShell).Assembly.GetName().Version);
 			Assert.Null(Program.Field(mShell, "mAbout"));
 		}
 

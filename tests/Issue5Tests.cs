@@ -19,6 +19,7 @@ namespace GalleVia.Tests
 		static readonly string Settings = Path.Combine(Program.InstallDir, "config/BackMeUp.xml");
 		static readonly string UpdateInfo = Path.Combine(Program.InstallDir, "config/update.xml");
 		readonly string mSettings = File.ReadAllText(Settings);
+		readonly string mUpdateInfo = File.ReadAllText(UpdateInfo);
 		readonly string mLog = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
 		readonly long mLogStart;
 		BMUMonitorShell mShell;
@@ -35,7 +36,7 @@ namespace GalleVia.Tests
 				Program.StopShell(mShell);
 			File.Delete(Program.BrowserLog);
 			File.WriteAllText(Settings, mSettings);
-			File.Delete(UpdateInfo);
+			File.WriteAllText(UpdateInfo, mUpdateInfo);
 			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryBase, true))
 				if (key != null)
 					foreach (string name in new string[] { "ProductKey", "UpgradeKey", "TimeBomb" })
@@ -245,8 +246,10 @@ namespace GalleVia.Tests
 		public void CheckUpdates_FromHelpMenu_NewerAsksAndOpensItsUrl_SameSaysNone_UnreachableShowsTheError(int? step, string caption)
 		{
 			Version program = typeof(BMUMonitorShell).Assembly.GetName().Version;
-			if (step != null)
-				File.WriteAllText(UpdateInfo, "<update version=\"" + (step == 0 ? program : new Version(program.Major + 1, 0)) + "\" url=\"http://localhost/galle/new\" />");
+			if (step == null)
+				File.Delete(UpdateInfo);
+			if (step == 1)
+				File.WriteAllText(UpdateInfo, "<update version=\"" + new Version(program.Major + 1, 0) + "\" url=\"http://localhost/galle/new\" />");
 			Form main = StartMain("/silent");
 			IAsyncResult done = Post(delegate() { Menu(main, "CheckUpdates.Text").PerformClick(); });
 			Answer(Box(caption), step == 1 ? DialogResult.Yes : DialogResult.OK);
