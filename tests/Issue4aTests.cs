@@ -20,6 +20,7 @@ namespace GalleVia.Tests
 		readonly List<Plan> mPlans = new List<Plan>();
 		readonly List<string> mFolders = new List<string>();
 		readonly ProcessingRules mRules = new ProcessingRules();
+		readonly Trial mTrial = new Trial();
 		static readonly string RulesPath = ConfigManager.Instance.AppDataPath("BackupRules.xml");
 		Process mService;
 		BMUMonitorShell mShell;
@@ -78,6 +79,7 @@ namespace GalleVia.Tests
 			foreach (string folder in mFolders)
 				Directory.Delete(folder, true);
 			File.Delete(RulesPath);
+			mTrial.Dispose();
 		}
 
 		IMessageSinkController Sink(Plan plan) { return mShell.EngineController.GetMessageSinkControllerById(new Guid(plan.Id)); }
@@ -159,6 +161,24 @@ namespace GalleVia.Tests
 			string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
 			using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 				Assert.Contains(String.Format(Text("SentTo.Text"), "a.txt", "Documents"), reader.ReadToEnd());
+		}
+
+		[Fact]
+		public void TrialExpired_PassCopiesNothing_TheFilesWait_UntilATrialIsInForce()
+		{
+			mTrial.Dispose();
+			string source;
+			Plan plan = NewPlan("Documents", out source, "a.txt", "b.txt");
+			Start();
+			string log = RollingTextWriterTraceListener.CurrentLogFileName("GartelixService.exe.log", DateTime.Now);
+			Program.WaitFor(() => Program.ReadFrom(log, 0).Contains("Plan " + new Guid(plan.Id) + ": the trial has expired"), "the log to say why nothing is copied");
+			Program.WaitFor(() => Label(plan, "mFilesPendingLabel").StartsWith("2 " + Text("Items.Text")) && mShell.NotifyIcon.Text == Text("BackupPending.Text"), "the files waiting");
+			Assert.Empty(Directory.GetFiles(plan.Dest, "*", SearchOption.AllDirectories));
+			using (new Trial())
+			{
+				Program.Ui(delegate() { mShell.DoVerifyBackups(); });
+				Program.WaitFor(() => ShowsComplete(plan) && File.Exists(Stored(plan, Path.Combine(source, "b.txt"))), "the files copied in the trial");
+			}
 		}
 
 		[Fact]
@@ -279,19 +299,20 @@ namespace GalleVia.Tests
 				Assert.Equal(new Guid(plan.Id), Program.Field(mShell.NotifyIcon, "mBalloonEventId"));
 				Assert.Equal(2, Directory.GetFiles(Stored(plan, source)).Length);
 
-				// Clicking the balloon opens the out-of-space choices; the user makes room and the plan goes on.
+				// Clicking the balloon opens the out-of-space choices; the user cleans up p1.jpg and the plan goes on.
 				bool asked = false;
 				OnDialog<OutOfSpaceForm>(form =>
 				{
 					asked = true;
-					File.Delete(Path.Combine(source, "p3.jpg"));
-					((RadioButton)Program.Field(form, "radioButton1")).Checked = true;
+					((RadioButton)Program.Field(form, "mCleanUpRadioButton")).Checked = true;
+					OnDialog<PruneBackupsForm>(prune => { ((ListView)Program.Field(prune, "mListView")).Items[0].Checked = true; ((Button)prune.AcceptButton).PerformClick(); });
 					form.DialogResult = DialogResult.OK;
 				});
 				Program.Ui(delegate() { typeof(BMUMonitorShell).GetMethod("mNotifyIcon_BalloonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mShell, new object[] { mShell.NotifyIcon, new NotifyIconExOnClickBalloonArgs(new Guid(plan.Id)) }); });
 				Assert.True(asked);
 				Program.WaitFor(() => ShowsComplete(plan) && sink.GetStatus() == (StatusCode.Idle | StatusCode.IdleMask), "the resumed plan to complete");
 				Assert.Empty(((ProxyMessageSinkController)sink).HUD.GetUserInterventionTasks());
+				Assert.Equal(new string[] { "p2.jpg", "p3.jpg" }, Array.ConvertAll(Directory.GetFiles(Stored(plan, source)), Path.GetFileName).Sorted());
 			}
 			finally
 			{

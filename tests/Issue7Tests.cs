@@ -21,6 +21,7 @@ namespace GalleVia.Tests
 		readonly ProcessingRules mRules = new ProcessingRules();
 		readonly List<Process> mRestores = new List<Process>();
 		readonly List<Form> mForms = new List<Form>();
+		readonly Trial mTrial = new Trial();
 		Plan mPlan;
 		string mSource;
 		Process mService;
@@ -122,6 +123,7 @@ namespace GalleVia.Tests
 				Directory.Delete(mSource, true);
 			}
 			File.Delete(RulesPath);
+			mTrial.Dispose();
 		}
 
 		[Fact]

@@ -381,15 +381,20 @@ namespace GalleVia.Tests
 		public void BackOff_WritesBackOffUntilFromTheLastInput_ZeroWhileTheMainWindowIsActive()
 		{
 			using (ConfigKept config = new ConfigKept())
+			using (Plan plan = new Plan("Documents", 0))
 			{
 				config.Set("Behavior", "EnableBackOff", "True");
-				bool keyExisted = Registry.LocalMachine.OpenSubKey(RegistryBase) != null;
-				Registry.LocalMachine.CreateSubKey(RegistryBase).Close();
+				Registry.LocalMachine.DeleteSubKeyTree(RegistryBase, false); // as installed: the service's start makes the key
+				string source = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "src-" + Guid.NewGuid())).FullName;
+				Galvilix.DataClad.DataAccess.ProcessingRules rules = new Galvilix.DataClad.DataAccess.ProcessingRules();
+				Galvilix.DataClad.ProcessingRulesHelper.AddRuleWithFilters(rules, Guid.NewGuid(), true, true, "Backup", "test", "Include", new Guid(plan.Id), new string[] { source });
+				rules.WriteXml(ConfigManager.Instance.AppDataPath("BackupRules.xml"));
 				Process service = StartServiceReady();
 				BMUMonitorShell shell = Program.StartShell("/silent");
 				try
 				{
 					Program.WaitFor(() => BackOffUntil() != null && shell.Status == StatusCode.Idle, "BackOffUntil and the engine");
+					TimeBomb.CreateRegistryTimeBomb(RegistryBase, 30); // a trial, removed with the key at the end
 					Program.Ui(delegate() { shell.ShowBackupMonitor(); Activate(Main(shell), true); });
 					Program.WaitFor(() => Convert.ToInt64(BackOffUntil()) == 0, "BackOffUntil 0 while the main window is active");
 					DateTime before = DateTime.Now;
@@ -405,15 +410,24 @@ namespace GalleVia.Tests
 					Program.WaitFor(() => Convert.ToInt64(BackOffUntil()) != 0, "BackOffUntil once the main window is no longer active");
 					long until = Convert.ToInt64(BackOffUntil());
 					Assert.InRange(until, before.AddSeconds(10).Ticks, after.AddSeconds(10).Ticks);
+					// The engine holds its passes until then.
+					string stored = Path.Combine(plan.Dest, source.TrimStart('/'), "a.txt");
+					File.WriteAllText(Path.Combine(source, "a.txt"), "a");
+					Program.Ui(delegate() { shell.DoVerifyBackups(); });
+					Thread.Sleep(2000);
+					Assert.True(DateTime.Now.Ticks < until && !File.Exists(stored), "no pass before BackOffUntil");
+					Program.WaitFor(() => File.Exists(stored), "the pass after BackOffUntil");
+					Assert.True(DateTime.Now.Ticks >= until);
 				}
 				finally
 				{
 					Stop(shell);
 					Program.Stop(service);
-					using (RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryBase, true))
-						key.DeleteValue("BackOffUntil", false);
-					if (!keyExisted)
-						Registry.LocalMachine.DeleteSubKey(RegistryBase, false);
+					Registry.LocalMachine.DeleteSubKeyTree(RegistryBase, false);
+					File.Delete(ConfigManager.Instance.AppDataPath("BackupRules.xml"));
+					Directory.Delete(source, true);
+					if (Directory.Exists(Path.Combine(ConfigManager.Instance.InstanceDir, plan.Id)))
+						Directory.Delete(Path.Combine(ConfigManager.Instance.InstanceDir, plan.Id), true);
 				}
 			}
 		}

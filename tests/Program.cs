@@ -20,9 +20,13 @@ namespace GalleVia.Tests
 		public static readonly string InstallDir = AppDomain.CurrentDomain.BaseDirectory;
 		public static readonly ResourceManager Strings = new ResourceManager("Galvilix.BMU.Tools.FormStrings", typeof(BMUMonitorShell).Assembly);
 		static readonly Form sUi = StartUiThread();
+		public static readonly string RegistryBase = System.Configuration.ConfigurationManager.AppSettings["Gartelix.RegistryBase"];
 
 		static Form StartUiThread()
 		{
+			// The tests write the product's key, trials included: only into a registry of their own (see .ci/run).
+			if (String.IsNullOrEmpty(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")))
+				throw new InvalidOperationException("MONO_REGISTRY_PATH must name the tests' own registry folder");
 			DBG.AddListener("GalleVia.exe.log");
 			ManualResetEvent ready = new ManualResetEvent(false);
 			Form ui = null;
@@ -128,6 +132,18 @@ namespace GalleVia.Tests
 			if (!p.HasExited)
 				p.Kill();
 			p.WaitForExit();
+		}
+	}
+
+	/// <summary>A trial for a test that needs copying passes, in the run's own registry; Dispose ends it.</summary>
+	sealed class Trial : IDisposable
+	{
+		public Trial() { TimeBomb.CreateRegistryTimeBomb(Program.RegistryBase, 30); }
+
+		public void Dispose()
+		{
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Program.RegistryBase, true))
+				key.DeleteValue("TimeBomb", false);
 		}
 	}
 

@@ -8,6 +8,7 @@ using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
 using Galvilix.DataClad;
 using Galvilix.Utility;
+using Microsoft.Win32;
 using Microsoft.Samples.Runtime.Remoting.Channels.Pipe;
 
 namespace Galvilix.BMU
@@ -49,6 +50,8 @@ namespace Galvilix.BMU
 			else
 				mChannel = null;
 
+			// The installed service has the product's key (the program writes BackOffUntil into it).
+			Registry.LocalMachine.CreateSubKey(ConfigurationManager.AppSettings["Gartelix.RegistryBase"]).Close();
 			mEngine = new LocalEngineController(ConfigManager.Instance.InstanceDir);
 			mEngine.Start();
 			RemotingServices.Marshal(mEngine, objectUri, typeof(LocalEngineController));

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
@@ -14,6 +15,7 @@ using Galvilix.DataClad.DataAccess;
 using Galvilix.DataClad.Providers;
 using Galvilix.DataClad.Utility;
 using Galvilix.Utility;
+using Microsoft.Win32;
 using Mono.Unix.Native;
 
 namespace Galvilix.DataClad
@@ -128,18 +130,33 @@ namespace Galvilix.DataClad
 			new Thread(Work) { IsBackground = true, Name = "Engine passes" }.Start();
 		}
 
-		// The engine's own thread: a pass for each plan that asked for one, and for every plan once a minute.
+		// The engine's own thread: a pass for each plan that asked for one, and for every plan once a minute; passes
+		// wait while the program backs off for the user (BackOffUntil under Gartelix.RegistryBase, local ticks).
 		void Work()
 		{
 			while (true)
 			{
 				bool periodic = !mWake.WaitOne(60000);
+				for (TimeSpan wait = BackOffUntil() - DateTime.Now; wait > TimeSpan.Zero && !mStopped; wait = BackOffUntil() - DateTime.Now)
+				{
+					DBG.INFO("Backing off for the user: passes wait " + (int)wait.TotalSeconds + " seconds");
+					mWake.WaitOne(wait);
+				}
 				if (mStopped)
 					return;
 				foreach (LocalMessageSinkController sink in Sinks())
 					if (GetStatus() != StatusCode.Paused && (sink.TakeRequest() || periodic))
 						try { sink.Pass(); }
 						catch (Exception e) { DBG.ERROR("The pass of plan " + sink.GetMessageSinkId() + " failed: " + e); }
+			}
+		}
+
+		private static DateTime BackOffUntil()
+		{
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ConfigurationManager.AppSettings["Gartelix.RegistryBase"]))
+			{
+				object ticks = key == null ? null : key.GetValue("BackOffUntil");
+				return ticks == null ? DateTime.MinValue : new DateTime(Convert.ToInt64(ticks));
 			}
 		}
 
@@ -511,6 +528,7 @@ namespace Galvilix.DataClad
 		// since their stored copy (or since their copy was purged). Status: InProgress|CatchingUp|CheckingMask while
 		// it looks, InProgress|Processing|TransferringMask per file, Idle|RunningMask|CompleteMask once files were
 		// copied, then Idle|IdleMask (Paused|PausedMask|ErrDestSpaceFull|UIRMask when the destination is full).
+		// While the trial has expired (TimeBomb under Gartelix.RegistryBase) the files only wait in the queue.
 		internal void Pass()
 		{
 			FolderBackupProvider provider = (FolderBackupProvider)GetProvider();
@@ -520,8 +538,17 @@ namespace Galvilix.DataClad
 			SqlManifest manifest = provider.Manifest;
 			List<FileInfo> files = Changed(provider, manifest.PurgedFiles());
 			lock (mQueue)
+			{
+				mQueue.Clear();
 				foreach (FileInfo file in files)
 					mQueue.Add(new QueueElement(file.FullName, file.Length, null));
+			}
+			if (TimeBomb.Expired(ConfigurationManager.AppSettings["Gartelix.RegistryBase"]))
+			{
+				Track(files.Count);
+				manifest.MarkDeleted();
+				return;
+			}
 			int copied = 0;
 			bool halted = false, full = false;
 			FileInfo noRoom = null;
@@ -532,6 +559,13 @@ namespace Galvilix.DataClad
 				SetState(StatusCode.InProgress | StatusCode.Processing | StatusCode.TransferringMask, file.FullName);
 				mBegin.Raise(mEngine.Events, this, new ProcessingEventArgs(file.FullName, ResultCode.Success));
 				ResultCode result = Copy(provider, manifest, file, ref full);
+				if (full && manifest.Purgeable().Count > 0)
+				{
+					DBG.INFO("Plan " + mId + ": no room for " + file.FullName + "; deleting the copies marked purgeable");
+					provider.Cleanup();
+					full = false;
+					result = Copy(provider, manifest, file, ref full);
+				}
 				lock (mQueue)
 					mQueue.RemoveAt(0);
 				mFinish.Raise(mEngine.Events, this, new ProcessingEventArgs(file.FullName, result));
@@ -554,6 +588,17 @@ namespace Galvilix.DataClad
 			}
 			if (noRoom != null)
 				OutOfSpace(noRoom);
+			else
+				SetState(StatusCode.Idle | StatusCode.IdleMask, "");
+		}
+
+		// The trial has expired: the pass copies nothing and the files it found wait (the pending count) until a
+		// trial or registration is in force.
+		private void Track(int pending)
+		{
+			DBG.WARNING("Plan " + mId + ": the trial has expired, so nothing is backed up; " + pending + " files wait to be backed up");
+			if (pending > 0)
+				SetState(StatusCode.InProgress | StatusCode.HavePendingFiles | StatusCode.IdleMask, "Your free trial has ended: files are not backed up");
 			else
 				SetState(StatusCode.Idle | StatusCode.IdleMask, "");
 		}
