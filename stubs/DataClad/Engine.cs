@@ -139,7 +139,7 @@ namespace Galvilix.DataClad
 				bool periodic = !mWake.WaitOne(60000);
 				for (TimeSpan wait = BackOffUntil() - DateTime.Now; wait > TimeSpan.Zero && !mStopped; wait = BackOffUntil() - DateTime.Now)
 				{
-					DBG.INFO("Backing off for the user: passes wait " + (int)wait.TotalSeconds + " seconds");
+					DBG.INFO("Backing off for the user: passes wait " + (int)Math.Ceiling(wait.TotalSeconds) + " seconds");
 					mWake.WaitOne(wait);
 				}
 				if (mStopped)
@@ -558,14 +558,12 @@ namespace Galvilix.DataClad
 					break;
 				SetState(StatusCode.InProgress | StatusCode.Processing | StatusCode.TransferringMask, file.FullName);
 				mBegin.Raise(mEngine.Events, this, new ProcessingEventArgs(file.FullName, ResultCode.Success));
-				ResultCode result = Copy(provider, manifest, file, ref full);
-				if (full && manifest.Purgeable().Count > 0)
+				if (FreeBytes(dest) < (ulong)file.Length && manifest.Purgeable().Count > 0)
 				{
 					DBG.INFO("Plan " + mId + ": no room for " + file.FullName + "; deleting the copies marked purgeable");
 					provider.Cleanup();
-					full = false;
-					result = Copy(provider, manifest, file, ref full);
 				}
+				ResultCode result = Copy(provider, manifest, file, ref full);
 				lock (mQueue)
 					mQueue.RemoveAt(0);
 				mFinish.Raise(mEngine.Events, this, new ProcessingEventArgs(file.FullName, result));
