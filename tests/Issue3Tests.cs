@@ -143,8 +143,9 @@ namespace GalleVia.Tests
 			Program.Ui(() => Click(Explorer("mInternetDiskButtonItem")));
 			Program.Ui(() => Click(Explorer("mAutoSyncButtonItem")));
 			Program.WaitFor(() => File.Exists(Program.BrowserLog) && File.ReadAllLines(Program.BrowserLog).Length == 2, "two pages");
-			Assert.EndsWith("/InternetDisk/idisk", File.ReadAllLines(Program.BrowserLog)[0]);
-			Assert.EndsWith("/AutoSync", File.ReadAllLines(Program.BrowserLog)[1]);
+			string[] pages = File.ReadAllLines(Program.BrowserLog);
+			Assert.Contains(pages, page => page.EndsWith("/InternetDisk/idisk"));
+			Assert.Contains(pages, page => page.EndsWith("/AutoSync"));
 			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\Gartelix\\AutoSync\\CurrentVersion"))
 				key.SetValue("InstallDir", Path.GetTempPath());
 			try

@@ -56,15 +56,6 @@ namespace GalleVia.Tests
 			return text;
 		}
 
-		static string ReadFrom(string file, long offset)
-		{
-			using (FileStream f = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-			{
-				f.Seek(offset, SeekOrigin.Begin);
-				return new StreamReader(f).ReadToEnd();
-			}
-		}
-
 		static void Type(Form form, string field, string text)
 		{
 			Program.Ui(() => ((TextBox)Program.Field(form, field)).Text = text);
@@ -95,7 +86,7 @@ namespace GalleVia.Tests
 				try
 				{
 					string serviceLog = RollingTextWriterTraceListener.CurrentLogFileName("GartelixService.exe.log", DateTime.Now);
-					Program.WaitFor(() => File.Exists(serviceLog) && ReadFrom(serviceLog, 0).ToUpper().Contains("LOADED PLAN " + plan.Id), "the service to load the plan");
+					Program.WaitFor(() => File.Exists(serviceLog) && Program.ReadFrom(serviceLog, 0).ToUpper().Contains("LOADED PLAN " + plan.Id), "the service to load the plan");
 					ManualResetEvent done = SendFeedback(shell);
 					FeedbackForm form = Open<FeedbackForm>(f => true);
 					Assert.False(OKEnabled(form));
@@ -251,7 +242,7 @@ namespace GalleVia.Tests
 			foreach (object e in new object[] { abort, new OverflowException("arith-6b"), new IOException("io-6") })
 				DomainHandler.Invoke(null, new object[] { null, new UnhandledExceptionEventArgs(e, false) });
 			Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is ErrorReportForm);
-			string logged = ReadFrom(log, start);
+			string logged = Program.ReadFrom(log, start);
 			Assert.Contains("INFO: Ignoring System.Runtime.InteropServices.ExternalException", logged);
 			Assert.Equal(2, logged.Split(new string[] { "INFO: Arithmetic exception: spyware installed?" }, StringSplitOptions.None).Length - 1);
 			Assert.Contains("INFO: A thread is aborting: System.Threading.ThreadAbortException", logged);
