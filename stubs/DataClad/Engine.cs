@@ -684,7 +684,8 @@ namespace Galvilix.DataClad
 			return Regex.IsMatch(name, "^" + Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
 		}
 
-		// Copies one file beside its stored copy and then puts it in place, so a failed copy keeps the old one.
+		// Copies one file beside its stored copy and then puts it in place in one step, so a failed copy keeps the old one
+		// and a reader finds either the old copy or the new one.
 		// A file that cannot be copied is recorded in the plan's errors; full tells that the destination had no room.
 		ResultCode Copy(FolderBackupProvider provider, SqlManifest manifest, FileInfo file, ref bool full)
 		{
@@ -716,8 +717,9 @@ namespace Galvilix.DataClad
 				}
 				File.SetLastWriteTimeUtc(temp, file.LastWriteTimeUtc);
 				if (File.Exists(stored))
-					File.Delete(stored);
-				File.Move(temp, stored);
+					File.Replace(temp, stored, null);
+				else
+					File.Move(temp, stored);
 				manifest.Stored(file.FullName, stored);
 				mErrors.Remove(file.FullName);
 				return ResultCode.Success;
