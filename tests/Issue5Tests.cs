@@ -48,17 +48,7 @@ namespace GalleVia.Tests
 
 		string Opened { get { return File.Exists(Program.BrowserLog) ? File.ReadAllText(Program.BrowserLog) : ""; } }
 
-		string Log
-		{
-			get
-			{
-				using (FileStream f = new FileStream(mLog, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-				{
-					f.Seek(mLogStart, SeekOrigin.Begin);
-					return new StreamReader(f).ReadToEnd();
-				}
-			}
-		}
+		string Log { get { return Program.ReadFrom(mLog, mLogStart); } }
 
 		Form StartMain(params string[] args)
 		{

@@ -83,8 +83,11 @@ namespace GalleVia.Tests
 
 		public static string BrowserLog { get { return Path.Combine(Path.GetTempPath(), "gallevia-browser.txt"); } }
 
+		/// <summary>What a log holds past offset; nothing while the program has not made the log yet.</summary>
 		public static string ReadFrom(string file, long offset)
 		{
+			if (!File.Exists(file))
+				return "";
 			using (FileStream f = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				f.Seek(offset, SeekOrigin.Begin);
