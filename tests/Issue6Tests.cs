@@ -86,7 +86,7 @@ namespace GalleVia.Tests
 				try
 				{
 					string serviceLog = RollingTextWriterTraceListener.CurrentLogFileName("GartelixService.exe.log", DateTime.Now);
-					Program.WaitFor(() => File.Exists(serviceLog) && Program.ReadFrom(serviceLog, 0).ToUpper().Contains("LOADED PLAN " + plan.Id), "the service to load the plan");
+					Program.WaitFor(() => Program.ReadFrom(serviceLog, 0).ToUpper().Contains("LOADED PLAN " + plan.Id), "the service to load the plan");
 					ManualResetEvent done = SendFeedback(shell);
 					FeedbackForm form = Open<FeedbackForm>(f => true);
 					Assert.False(OKEnabled(form));
