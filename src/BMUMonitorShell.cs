@@ -1985,7 +1985,7 @@ namespace Galvilix.BMU.Tools
 			if (args.Result == ResultCode.Success)
 			{
 				StringBuilder msg = new StringBuilder();
-                msg.AppendFormat(string.Format(resourcesFormStrings.GetString("SentTo.Text"), Path.GetFileName(args.File), msc.GetName()));
+                msg.AppendFormat(resourcesFormStrings.GetString("SentTo.Text"), Path.GetFileName(args.File), msc.GetName());
                 
                 object[] argumentList = { msg.ToString() };
                 DBG.VERBOSE(msg.ToString());

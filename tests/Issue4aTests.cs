@@ -129,7 +129,7 @@ namespace GalleVia.Tests
 		public void Pass_CopiesTheIncludedNewAndChangedFiles_AndPanelsShowBackupComplete()
 		{
 			string docs, photos, off = Folder();
-			Plan docsPlan = NewPlan("Documents", out docs, "a.txt", "b.txt", "sub/c.txt", "sub/skip.tmp", "Thumbs.db", "private/e.txt");
+			Plan docsPlan = NewPlan("Documents", out docs, "a.txt", "b {draft}.txt", "sub/c.txt", "sub/skip.tmp", "Thumbs.db", "private/e.txt");
 			Plan photosPlan = NewPlan("Photos", out photos, "p1.jpg", "p2.jpg");
 			File.WriteAllText(Path.Combine(off, "d.txt"), "d");
 			Rule(docsPlan, "Exclude", "*.tmp", true);
@@ -137,7 +137,7 @@ namespace GalleVia.Tests
 			Rule(docsPlan, "Include", off, false);
 			Start();
 			Program.WaitFor(() => ShowsComplete(docsPlan) && ShowsComplete(photosPlan), "both panels to show the backup complete");
-			Assert.Equal(new string[] { "a.txt", "b.txt", "sub/c.txt" }, Array.ConvertAll(Directory.GetFiles(Stored(docsPlan, docs), "*", SearchOption.AllDirectories), f => f.Substring(Stored(docsPlan, docs).Length + 1)).Sorted());
+			Assert.Equal(new string[] { "a.txt", "b {draft}.txt", "sub/c.txt" }, Array.ConvertAll(Directory.GetFiles(Stored(docsPlan, docs), "*", SearchOption.AllDirectories), f => f.Substring(Stored(docsPlan, docs).Length + 1)).Sorted());
 			Assert.False(Directory.Exists(Stored(docsPlan, off)));
 			Assert.Equal("p2.jpg", File.ReadAllText(Stored(photosPlan, Path.Combine(photos, "p2.jpg"))));
 			Program.WaitFor(() => Label(docsPlan, "mFilesBackedUpLabel").StartsWith("3 " + Text("Items.Text")), "the count of the files backed up");
@@ -160,9 +160,10 @@ namespace GalleVia.Tests
 				Assert.Equal(new StatusCode[] { StatusCode.InProgress | StatusCode.CatchingUp | StatusCode.CheckingMask, StatusCode.BackingUp | StatusCode.TransferringMask,
 					StatusCode.Idle | StatusCode.RunningMask | StatusCode.CompleteMask, StatusCode.Idle | StatusCode.IdleMask }, statuses.GetRange(statuses.Count - 4, 4).ToArray());
 			}
-			string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
-			using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-				Assert.Contains(String.Format(Text("SentTo.Text"), "a.txt", "Documents"), reader.ReadToEnd());
+			// A name with braces is reported as it is, not taken for a format.
+			string log = Program.ReadFrom(RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now), 0);
+			Assert.Contains(String.Format(Text("SentTo.Text"), "a.txt", "Documents"), log);
+			Assert.Contains(String.Format(Text("SentTo.Text"), "b {draft}.txt", "Documents"), log);
 		}
 
 		[Fact]
