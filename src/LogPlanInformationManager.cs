@@ -212,11 +212,11 @@ namespace Galvilix.BMU.Tools
 
                 // Each manifest query uses the array built here, so renaming or reordering these
                 // pairings changes which category each count falls into.
-                string[] combinedPhotoTypes = CombineStringArrays(imageTypes, adobePhotoshopFileType);
-                string[] combinedVideoTypes = CombineStringArrays(rawImageTypes, flashVideoFileType);
-                string[] combinedMusicTypes = videoTypes;
-                string[] combinedOfficeTypes = CombineStringArrays(musicTypes, officeFileType);
-                string[] combinedFinancialTypes = CombineStringArrays(officeTypes, financialFileType);
+                string[] combinedPhotoTypes = CombineStringArrays(CombineStringArrays(imageTypes, rawImageTypes), adobePhotoshopFileType);
+                string[] combinedVideoTypes = CombineStringArrays(videoTypes, flashVideoFileType);
+                string[] combinedMusicTypes = musicTypes;
+                string[] combinedOfficeTypes = CombineStringArrays(officeTypes, officeFileType);
+                string[] combinedFinancialTypes = financialFileType;
 
                 //Get each provider's information.
                 foreach (IMessageSinkController sink in messageSinkControllers)
