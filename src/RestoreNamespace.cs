@@ -716,16 +716,20 @@ namespace Galvilix.BMU.Tools
 				AddDeletedFileToList(item, path);
 			}
 
-			string[] dirs = mManifest.EnumDirectoriesForDirectory(path);
-			// Deleted files are gathered from mPath and its immediate subdirectories only, while
-			// GetDeletionDates recurses through every level.
-			foreach (string dir in dirs)
+			ArrayList dirs = new ArrayList(mManifest.EnumDirectoriesForDirectory(path));
+			// Deleted files are gathered from mPath and every level below it, as GetDeletionDates
+			// finds their dates: each folder's subfolders join the list when it is read.
+			for (int i = 0; i < dirs.Count; i++)
 			{
-				string dirPath = Path.Combine(path, dir);
+				string dirPath = Path.Combine(path, (string)dirs[i]);
 				fsItems = GetDeletedFilesForFolder(dirPath, startDate, endDate);
 				foreach (FSItem item in fsItems)
 				{
 					AddDeletedFileToList(item, dirPath);
+				}
+				foreach (string dir in mManifest.EnumDirectoriesForDirectory(dirPath))
+				{
+					dirs.Add(Path.Combine((string)dirs[i], dir));
 				}
 			}
 		}

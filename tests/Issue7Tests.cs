@@ -29,13 +29,13 @@ namespace GalleVia.Tests
 
 		static string Text(string key) { return Program.Strings.GetString(key); }
 
-		// A plan backing up a new source folder holding a.txt, b.txt, sub/c.txt and a red picture, once backed up.
+		// A plan backing up a new source folder holding a.txt, b.txt, sub/c.txt, sub/deep/d.txt and a red picture, once backed up.
 		void BackedUp()
 		{
 			mPlan = new Plan("Documents", 0);
 			mSource = Path.Combine(Path.GetTempPath(), "src-" + Guid.NewGuid());
-			Directory.CreateDirectory(Path.Combine(mSource, "sub"));
-			foreach (string file in new string[] { "a.txt", "b.txt", "sub/c.txt" })
+			Directory.CreateDirectory(Path.Combine(mSource, "sub/deep"));
+			foreach (string file in new string[] { "a.txt", "b.txt", "sub/c.txt", "sub/deep/d.txt" })
 				File.WriteAllText(Path.Combine(mSource, file), file);
 			using (Bitmap picture = new Bitmap(200, 100))
 			{
@@ -48,7 +48,7 @@ namespace GalleVia.Tests
 			mService = Program.StartService();
 			mShell = Program.StartShell();
 			Program.Ui(delegate() { mShell.ShowBackupMonitor(); });
-			Program.WaitFor(() => File.Exists(Stored("pic.png")) && File.Exists(Stored("sub/c.txt")) && Program.Field(Program.Field(mShell, "mGartelixMain"), "mSelectedBackupPlan") != null, "the first backup and its panel");
+			Program.WaitFor(() => File.Exists(Stored("pic.png")) && File.Exists(Stored("sub/deep/d.txt")) && Program.Field(Program.Field(mShell, "mGartelixMain"), "mSelectedBackupPlan") != null, "the first backup and its panel");
 		}
 
 		string Stored(string file) { return Path.Combine(mPlan.Dest, Path.Combine(mSource, file).TrimStart('/')); }
@@ -165,20 +165,20 @@ namespace GalleVia.Tests
 		public void RestoreScreen_ListsTheDeletedFilesWithThumbnails_AndRestoresTheCheckedOne()
 		{
 			BackedUp();
-			Delete("a.txt", "sub/c.txt", "pic.png");
+			Delete("a.txt", "sub/c.txt", "pic.png", "sub/deep/d.txt");
 			RestoreNamespace screen = OpenScreen(mSource, null);
 			ListView list = Get<ListView>(screen, "mListView");
-			Program.WaitFor(() => list.Items.Count == 3, "the deleted files");
+			Program.WaitFor(() => list.Items.Count == 4, "the deleted files");
 			Program.Ui(delegate()
 			{
-				Assert.Equal(new string[] { "a.txt", "c.txt", "pic.png" }, new List<ListViewItem>(list.Items.Cast()).ConvertAll(i => i.Text).ToArray().Sorted());
+				Assert.Equal(new string[] { "a.txt", "c.txt", "d.txt", "pic.png" }, new List<ListViewItem>(list.Items.Cast()).ConvertAll(i => i.Text).ToArray().Sorted());
 				Assert.Equal(new DateTime[] { DateTime.Today }, Get<MonthCalendar>(screen, "mMonthCalendar").BoldedDates);
 				// The picture shows its own thumbnail (red), the others a scaled icon.
 				ListViewItem pic = list.FindItemWithText("pic.png");
 				Assert.Equal(Color.Red.ToArgb(), ((Bitmap)list.LargeImageList.Images[pic.ImageIndex]).GetPixel(24, 24).ToArgb());
 				Get<ComboBox>(screen, "mViewTypeComboBox").SelectedIndex = 1;
 				Assert.Equal(View.Details, list.View);
-				Assert.Equal(3, list.Items.Count);
+				Assert.Equal(4, list.Items.Count);
 				list.FindItemWithText("a.txt").Checked = true;
 				Get<Button>(screen, "mButton2").PerformClick();
 			});
