@@ -214,6 +214,7 @@ namespace Galvilix.BMU.Tools
 			this.mListView.Sorting = System.Windows.Forms.SortOrder.Ascending;
 			this.mListView.UseCompatibleStateImageBehavior = false;
 			this.mListView.MouseMove += new System.Windows.Forms.MouseEventHandler(this.mListView_MouseMove);
+			this.mListView.MouseLeave += new System.EventHandler(this.mListView_MouseLeave);
 			// 
 			// mNameColumn
 			// 
@@ -472,14 +473,12 @@ namespace Galvilix.BMU.Tools
 			ProcessingRules rules = ProcessingRulesManager.Instance.Rules;
 			foreach (ProcessingRules.PathRow path in rules.Path)
 			{
-				// && binds tighter than ||, so this groups as (enabled Include rule whose path
-				// equals mPath, with or without a trailing backslash) OR (rule path is not a drive
-				// root and occurs anywhere inside mPath); the second branch does not consult
-				// Enabled or Action.
+				// An enabled Include rule whose path equals mPath, with or without a trailing
+				// backslash, or is not a drive root and occurs anywhere inside mPath.
 				if (path.ProcessingRuleRow.Enabled && 
 					path.ProcessingRuleRow.Action == "Include" && 
-					(path.Path_text.Equals(mPath) || path.Path_text.Equals(mPath + "\\")) ||
-					(!path.Path_text.EndsWith(":\\") && mPath.Contains(path.Path_text)))
+					(path.Path_text.Equals(mPath) || path.Path_text.Equals(mPath + "\\") ||
+					(!path.Path_text.EndsWith(":\\") && mPath.Contains(path.Path_text))))
 				{
 					string providerId = path.ProcessingRuleRow.ProviderID;
 					string providerName = string.Empty;
@@ -672,9 +671,9 @@ namespace Galvilix.BMU.Tools
 					command.Notify += new ProgressEventHandler(RestoreCommand_Notify);
 					command.Run();
 				}
-				// This stays disabled until SetButtons runs after the restore reports completion
-				// or cancellation.
-				mButton2.Enabled = false;
+				// When a restore runs, this stays disabled until SetButtons runs after it reports
+				// completion or cancellation.
+				mButton2.Enabled = items.Count == 0;
 			}
 		}
 
@@ -869,6 +868,7 @@ namespace Galvilix.BMU.Tools
 			}
 
 			Image thumbnail = iv.ScaleImage(image, width);
+			image.Dispose();
 			mThumbnails.Images.Add(thumbnail);
 			return mThumbnails.Images.Count - 1;
 		}
@@ -905,9 +905,9 @@ namespace Galvilix.BMU.Tools
 			mFolderId = mManifest.GetDirectoryId(mPath);
 			mDeletionDates.Clear();
 			GetDeletionDates(mPath);
-			// This compares the strings rather than the dates, so the panel order follows the text
-			// of the culture's short date format.
-			mDeletionDates.Sort();
+			// The short date strings are compared as the dates they name, so the panel runs from
+			// the earliest day to the latest.
+			mDeletionDates.Sort(new DeletionDateComparer());
 
 			((CollectionBase)mDeletedDatesPanel.Items).Clear();
 			int pos = 0;
@@ -1025,6 +1025,14 @@ namespace Galvilix.BMU.Tools
 			catch (Exception e)
 			{
 				DBG.ERROR("RestoreNamespace - unable to retrieve deletion information: " + e.ToString());
+			}
+		}
+
+		private class DeletionDateComparer : IComparer
+		{
+			public int Compare(object x, object y)
+			{
+				return DateTime.Parse((string)x).CompareTo(DateTime.Parse((string)y));
 			}
 		}
 
