@@ -52,9 +52,8 @@ namespace Galvilix.BMU.Tools
       // lookups below use that culture.
       Thread.CurrentThread.CurrentUICulture = new CultureInfo(ConfigurationSettings.AppSettings["CurrentUICulture"]);
       ResourceManager FormStrings = new System.Resources.ResourceManager("Galvilix.BMU.Tools.FormStrings", System.Reflection.Assembly.GetExecutingAssembly());
-      // Visual styles are enabled only on Windows NT with version 5.1 or later; version 5.0 fails
-      // the minor-version test.
-      if ((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version.Major >= 5) && (Environment.OSVersion.Version.Minor > 0))
+      // Visual styles are enabled only on Windows NT with version 5.1 or later.
+      if ((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version >= new Version(5, 1)))
         Application.EnableVisualStyles();
       // Pumps pending messages once so enabling visual styles applies before the first window is
       // created.
@@ -99,9 +98,8 @@ namespace Galvilix.BMU.Tools
           mBMUMonitorShell.ConfigureIfNecessary();
         }
 
-        // Convert.ToBoolean gives false for a missing "Update" value and throws on text other than
-        // "True" or "False".
-        if (Convert.ToBoolean(parser["Update"]))
+        // Only "True" (in any case) shows the update; a missing or other "Update" value does not.
+        if (String.Compare(parser["Update"], Boolean.TrueString, true) == 0)
         {
           mBMUMonitorShell.ShowUpdateAlert(parser["Desc"], parser["Url"], parser["Ver"]);
           mBMUMonitorShell.UpdateVersionItem.URL = parser["Url"];
@@ -226,6 +224,7 @@ namespace Galvilix.BMU.Tools
             {
               form.AddInfo("UI Log", reader.ReadToEnd());
             }
+            File.Delete(FileName);
 
             FileName = Path.GetTempFileName();
             File.Copy(RollingTextWriterTraceListener.CurrentLogFileName("GartelixService.exe.log", DateTime.Now), FileName, true);
@@ -233,6 +232,7 @@ namespace Galvilix.BMU.Tools
             {
               form.AddInfo("Service Log", reader.ReadToEnd());
             }
+            File.Delete(FileName);
           }
           catch (Exception ex)
           {
@@ -284,7 +284,9 @@ namespace Galvilix.BMU.Tools
       {
         // Show a UI to ask the user if they want to send an error report
         ErrorReportForm form = new ErrorReportForm((Exception)(e.ExceptionObject));
-        mBMUMonitorShell.SetOpenModalForm(form, string.Empty);
+        // The shell is null when the exception came before or inside its constructor.
+        if (mBMUMonitorShell != null)
+          mBMUMonitorShell.SetOpenModalForm(form, string.Empty);
         try
         {
           try
@@ -325,6 +327,7 @@ namespace Galvilix.BMU.Tools
             {
               form.AddInfo("UI Log", reader.ReadToEnd());
             }
+            File.Delete(FileName);
 
             FileName = Path.GetTempFileName();
             File.Copy(RollingTextWriterTraceListener.CurrentLogFileName("GartelixService.exe.log", DateTime.Now), FileName, true);
@@ -332,6 +335,7 @@ namespace Galvilix.BMU.Tools
             {
               form.AddInfo("Service Log", reader.ReadToEnd());
             }
+            File.Delete(FileName);
           }
           catch (Exception ex)
           {
@@ -352,7 +356,8 @@ namespace Galvilix.BMU.Tools
         }
         form = null;
         // This handler does not call Application.Exit, unlike the UI-thread handler.
-        mBMUMonitorShell.ResetOpenModalForm(form);
+        if (mBMUMonitorShell != null)
+          mBMUMonitorShell.ResetOpenModalForm(form);
       }
     }
   }

@@ -935,6 +935,7 @@ namespace Galvilix.BMU.Tools
 					backupProvider.MarkPurgeable(fi);
 				}
 			}
+			prune.Dispose();
 			prune = null;
 			ResetOpenModalForm(prune);
 		}
@@ -1195,11 +1196,13 @@ namespace Galvilix.BMU.Tools
 						File.Copy(RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now), tempLog, true);
 						using (StreamReader reader = new StreamReader(tempLog))
 							mFeedbackForm.AddInfo("UI Log", reader.ReadToEnd());
+						File.Delete(tempLog);
 
 						tempLog = Path.GetTempFileName();
 						File.Copy(RollingTextWriterTraceListener.CurrentLogFileName("GartelixService.exe.log", DateTime.Now), tempLog, true);
 						using (StreamReader reader = new StreamReader(tempLog))
 							mFeedbackForm.AddInfo("Service Log", reader.ReadToEnd());
+						File.Delete(tempLog);
 					}
 					catch (Exception e)
 					{
@@ -1258,7 +1261,11 @@ namespace Galvilix.BMU.Tools
 									File.Move(compressedTempName, compressedFilename);
 									File.Delete(feedbackLogFile);
 								}
-								catch{}
+								catch
+								{
+									// The plain log is kept and named instead.
+									compressedFilename = feedbackLogFile;
+								}
 
 								StringBuilder sb = new StringBuilder(); 
 								sb.AppendFormat(string.Format(resourcesFormStrings.GetString("FeedbackProblem.Text"), compressedFilename,"\n"));
@@ -1387,6 +1394,7 @@ namespace Galvilix.BMU.Tools
 					bDone = true;
 			}
 
+			changePasswdForm.Dispose();
 			changePasswdForm = null;
 			ResetOpenModalForm(changePasswdForm);
 		}
@@ -2308,9 +2316,11 @@ namespace Galvilix.BMU.Tools
 			{
 				DBG.ERROR(e.ToString());
 			}
-
-			outOfSpace = null;
-			ResetOpenModalForm(outOfSpace);
+			finally
+			{
+				outOfSpace = null;
+				ResetOpenModalForm(outOfSpace);
+			}
 		}
 
         public void HandleOutOfLocalSpaceError(Guid providerId)
