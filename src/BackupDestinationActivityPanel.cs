@@ -556,6 +556,7 @@ namespace Galvilix.BMU.Tools {
 			// mFinishedTimer
 			// 
 			this.mFinishedTimer.Interval = 5000;
+			this.mFinishedTimer.Tick += new System.EventHandler(this.mFinishedTimer_Tick);
 			// 
 			// mStatusLabel
 			// 

@@ -212,6 +212,10 @@ namespace GalleVia.Tests
 			File.Delete(Stored(plan, Path.Combine(source, "a.txt")));
 			Program.Ui(delegate() { mShell.DoVerifyBackups(); });
 			Program.WaitFor(() => File.Exists(Stored(plan, Path.Combine(source, "a.txt"))), "verify to copy the missing file");
+			// Once the plan stays idle after the pass, the panel notes the backup finished and its timer stops.
+			string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
+			long before = File.Exists(log) ? new FileInfo(log).Length : 0;
+			Program.WaitFor(() => Program.ReadFrom(log, before).Contains("Backup Completed on Documents") && !((System.Windows.Forms.Timer)Program.Field(Panel(plan), "mFinishedTimer")).Enabled, "the finished notice");
 		}
 
 		[Fact]
