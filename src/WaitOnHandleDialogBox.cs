@@ -88,7 +88,8 @@ namespace Galvilix.BMU.Tools
 
 				if (mDialogResult != DialogResult.Cancel)
 					mCancelled = false;
-				Close();
+				// The form is closed on its own (UI) thread.
+				BeginInvoke(new MethodInvoker(Close));
 			}
 			catch (ThreadAbortException te)
 			{
@@ -166,6 +167,9 @@ namespace Galvilix.BMU.Tools
 
 			Thread t = new Thread(new ThreadStart(ThreadProc));
 
+			// The handle exists before the worker starts, so a handle already signalled can
+			// post its close; the dialog's loop then runs it.
+			CreateHandle();
 			t.Start();
 			// Blocks until the dialog closes.
 			mDialogResult = ShowDialog(owner);

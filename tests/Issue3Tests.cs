@@ -221,5 +221,15 @@ namespace GalleVia.Tests
 				Program.Stop(service);
 			}
 		}
+
+		[Fact]
+		public void WaitDialog_ServiceBackBeforeTheDialogShows_ClosesAtOnce()
+		{
+			WaitOnHandleDialogBox box = Program.Ui(() => new WaitOnHandleDialogBox(mShell, new System.Threading.ManualResetEvent(true), "waiting", true));
+			IAsyncResult shown = Main.BeginInvoke((Func<DialogResult>)(() => box.Show(Main)));
+			Assert.True(shown.AsyncWaitHandle.WaitOne(10000), "the dialog stays open");
+			Assert.Equal(DialogResult.Cancel, Main.EndInvoke(shown));
+			Assert.False(Program.Ui(() => box.Cancelled));
+		}
 	}
 }
