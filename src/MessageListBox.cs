@@ -255,6 +255,7 @@ namespace Galvilix.BMU.Tools
 				{
 					Galvilix.Utility.DBG.ERROR( e.ToString() );
 				}
+				base.Dispose( disposing );
 			}
 		}
 

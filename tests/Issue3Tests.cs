@@ -231,5 +231,17 @@ namespace GalleVia.Tests
 			Assert.Equal(DialogResult.Cancel, Main.EndInvoke(shown));
 			Assert.False(Program.Ui(() => box.Cancelled));
 		}
+
+		[Fact]
+		public void MessageList_Dispose_ReleasesItsListView()
+		{
+			Program.Ui(delegate()
+			{
+				MessageListBox box = new MessageListBox(false);
+				Main.UpdateMessage(box, "a.txt sent to Documents");
+				box.Dispose();
+				Assert.True(box.IsDisposed && box.mListView.IsDisposed);
+			});
+		}
 	}
 }
