@@ -430,7 +430,7 @@ namespace Galvilix.BMU.Tools
 		}
 
 		/// <summary>
-		/// Builds one panel per message sink controller. It runs at most once: mDetailPanelsLoading
+		/// Builds one panel per message sink controller. It completes at most once: mDetailPanelsLoading
 		/// blocks re-entry while it is in progress and mDetailPanelsLoaded blocks later calls. It
 		/// does nothing while the service is not responding.
 		/// </summary>
@@ -446,7 +446,8 @@ namespace Galvilix.BMU.Tools
 					System.Diagnostics.Trace.Assert(mMessageSinkPanelListBox != null);
 					System.Diagnostics.Trace.Assert(mShell.EngineController != null);
 					// The list must be empty here, because panels are only added through this load
-					// or through DoAddPanel, and DoAddPanel waits until loading has finished.
+					// or through DoAddPanel, and DoAddPanel waits until loading has finished. A load
+					// that failed part way leaves its panels, which AddDetailPanel returns again.
 					System.Diagnostics.Trace.Assert(mMessageSinkPanelListBox.Controls.Count == 0);
 
 					foreach (Galvilix.DataClad.IMessageSinkController controller in mShell.EngineController.EnumMessageSinkControllers())
@@ -459,8 +460,8 @@ namespace Galvilix.BMU.Tools
 					else
 						mMessageSinkPanelListBox.SelectPanelAtIndex(0);
 
-					// If an exception is thrown above, both flags stay as they were set and only
-					// the log records it.
+					// If an exception is thrown above, the catch logs it and ends the load
+					// unfinished, so the next healthy status loads the panels again.
 					mDetailPanelsLoaded = true;
 					mDetailPanelsLoading = false;
 				}
@@ -468,6 +469,7 @@ namespace Galvilix.BMU.Tools
 			catch (Exception ex)
 			{
 				DBG.ERROR(ex.ToString());
+				mDetailPanelsLoading = false;
 			}
 		}
 

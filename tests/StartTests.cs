@@ -98,6 +98,8 @@ namespace GalleVia.Tests
 		{
 			readonly StatusCode mPlan;
 			public Engine(Type type, StatusCode plan) : base(type) { mPlan = plan; }
+			public static string Settings;
+			public static int NameFailures;
 
 			public override IMessage Invoke(IMessage message)
 			{
@@ -107,6 +109,10 @@ namespace GalleVia.Tests
 					result = GetProxiedType() == typeof(IEngineController) ? StatusCode.Idle : mPlan;
 				else if (call.MethodName == "EnumMessageSinkControllers")
 					result = mPlan == StatusCode.Idle ? new IMessageSinkController[0] : new IMessageSinkController[] { (IMessageSinkController)new Engine(typeof(IMessageSinkController), mPlan).GetTransparentProxy() };
+				else if (call.MethodName == "GetName" && NameFailures-- > 0)
+					return new ReturnMessage(new System.Runtime.Remoting.RemotingException("the service went away"), call);
+				else if (call.MethodName == "GetName" || call.MethodName == "PathToSettings")
+					result = call.MethodName == "GetName" ? "Documents" : Settings;
 				return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
 			}
 		}
@@ -133,6 +139,30 @@ namespace GalleVia.Tests
 			{
 				Program.Ui(() => engine.SetValue(shell, attached));
 				Program.StopShell(shell);
+			}
+		}
+
+		[Fact]
+		public void MainWindow_APlanWhosePanelFailsOnce_ShowsOnTheNextStatus()
+		{
+			using (Plan plan = new Plan("Documents", 1))
+			{
+				BMUMonitorShell shell = Program.StartShell("/silent");
+				FieldInfo engine = typeof(BMUMonitorShell).GetField("mEngineController", BindingFlags.NonPublic | BindingFlags.Instance);
+				object attached = engine.GetValue(shell);
+				Engine.Settings = plan.File;
+				Engine.NameFailures = 1;
+				try
+				{
+					Program.Ui(() => engine.SetValue(shell, new Engine(typeof(IEngineController), StatusCode.Idle | StatusCode.IdleMask).GetTransparentProxy()));
+					Program.Ui(() => shell.ShowBackupMonitor());
+					Program.WaitFor(() => Panels(shell).Length == 1 && Panels(shell)[0].DestinationName == "Documents", "the plan's panel");
+				}
+				finally
+				{
+					Program.Ui(() => engine.SetValue(shell, attached));
+					Program.StopShell(shell);
+				}
 			}
 		}
 	}
