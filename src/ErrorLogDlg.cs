@@ -507,7 +507,7 @@ namespace Galvilix.BMU.Tools
 			viewItems[3] = System.IO.Path.GetFileName(item.FileName);
 			viewItems[4] = item.FileName;
 
-			ListViewItem listItem = new ListViewItem(viewItems, (int)errorItem[1]);
+			ListViewItem listItem = new ListViewItem(viewItems, (errorItem != null && errorItem[1] != System.DBNull.Value) ? (int)errorItem[1] : -1);
 			listItem.Tag = item;
 
 			mListView.Items.Add(listItem);
