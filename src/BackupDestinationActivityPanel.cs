@@ -183,9 +183,9 @@ namespace Galvilix.BMU.Tools {
 
 		public BackupDestinationActivityPanel(GartelixMain mainForm)
 		{
-			InitializeComponent();
-
 			System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(System.Configuration.ConfigurationSettings.AppSettings["CurrentUICulture"]);
+
+			InitializeComponent();
 
 			mGartelixMain		= mainForm;
 			
@@ -1084,6 +1084,7 @@ namespace Galvilix.BMU.Tools {
 			ErrorLogDlg logDlg		= new ErrorLogDlg(mGartelixMain.Shell, mMessageSinkController.GetMessageSinkId().ToString(),
 				mMessageSinkController.GetName());
 			DialogResult result		= logDlg.ShowDialog();
+			logDlg.Dispose();
 			// Errors may have been cleared in the dialog, so the status text is redrawn on the
 			// next tick.
 			ForceUpdateStatusLabel();
@@ -1099,6 +1100,7 @@ namespace Galvilix.BMU.Tools {
 					ErrorLogDlg logDlg		= new ErrorLogDlg(mGartelixMain.Shell, mMessageSinkController.GetMessageSinkId().ToString(),
 						mMessageSinkController.GetName());
 					DialogResult result		= logDlg.ShowDialog();
+					logDlg.Dispose();
 					ForceUpdateStatusLabel();
 				}
 			}
