@@ -183,9 +183,9 @@ namespace Galvilix.BMU.Tools {
 
 		public BackupDestinationActivityPanel(GartelixMain mainForm)
 		{
-			InitializeComponent();
-
 			System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(System.Configuration.ConfigurationSettings.AppSettings["CurrentUICulture"]);
+
+			InitializeComponent();
 
 			mGartelixMain		= mainForm;
 			
@@ -556,6 +556,7 @@ namespace Galvilix.BMU.Tools {
 			// mFinishedTimer
 			// 
 			this.mFinishedTimer.Interval = 5000;
+			this.mFinishedTimer.Tick += new System.EventHandler(this.mFinishedTimer_Tick);
 			// 
 			// mStatusLabel
 			// 
@@ -1083,6 +1084,7 @@ namespace Galvilix.BMU.Tools {
 			ErrorLogDlg logDlg		= new ErrorLogDlg(mGartelixMain.Shell, mMessageSinkController.GetMessageSinkId().ToString(),
 				mMessageSinkController.GetName());
 			DialogResult result		= logDlg.ShowDialog();
+			logDlg.Dispose();
 			// Errors may have been cleared in the dialog, so the status text is redrawn on the
 			// next tick.
 			ForceUpdateStatusLabel();
@@ -1098,6 +1100,7 @@ namespace Galvilix.BMU.Tools {
 					ErrorLogDlg logDlg		= new ErrorLogDlg(mGartelixMain.Shell, mMessageSinkController.GetMessageSinkId().ToString(),
 						mMessageSinkController.GetName());
 					DialogResult result		= logDlg.ShowDialog();
+					logDlg.Dispose();
 					ForceUpdateStatusLabel();
 				}
 			}
