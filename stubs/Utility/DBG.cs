@@ -41,10 +41,12 @@ namespace Galvilix.Utility
 			return ConfigManager.Instance.AppDataPath(Path.GetFileNameWithoutExtension(baseLogName) + when.ToString("-yyyy-MM-dd") + Path.GetExtension(baseLogName));
 		}
 
+		// Shares the file for writing: another copy of the program in this process (its own listener) may append at once.
 		public override void Write(string message)
 		{
 			lock (mLock)
-				File.AppendAllText(CurrentLogFileName(mBaseName, DateTime.Now), message);
+				using (StreamWriter writer = new StreamWriter(new FileStream(CurrentLogFileName(mBaseName, DateTime.Now), FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+					writer.Write(message);
 		}
 
 		public override void WriteLine(string message)
