@@ -54,7 +54,7 @@ namespace GalleVia.Tests
 		static int LogCount(string text)
 		{
 			string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
-			return File.Exists(log) ? File.ReadAllText(log).Split(new string[] { text }, StringSplitOptions.None).Length - 1 : 0;
+			return Program.ReadFrom(log, 0).Split(new string[] { text }, StringSplitOptions.None).Length - 1;
 		}
 
 		static Process StartServiceReady()

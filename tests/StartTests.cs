@@ -58,7 +58,7 @@ namespace GalleVia.Tests
 						Assert.Equal(Text("Actions.Text"), main.Menu.MenuItems[0].Text);
 					});
 					string log = RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now);
-					Assert.Contains("Completed initialization", File.ReadAllText(log));
+					Assert.Contains("Completed initialization", Program.ReadFrom(log, 0));
 				}
 				finally
 				{
