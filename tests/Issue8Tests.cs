@@ -271,7 +271,7 @@ namespace GalleVia.Tests
 					Assert.Contains("GartelixMain", runner.VisibleForms());
 					Assert.NotEqual("", runner.Send("ConfigureDalvetiaDrive", 1, 'F'));
 					Assert.Equal("", runner.Send("ConfigureDalvetiaDrive", 2, 0));
-					Until(() => File.Exists(browsed), "the store page");
+					Until(() => File.Exists(browsed) && File.ReadAllText(browsed).EndsWith("\n"), "the store page");
 					Assert.Equal("http://store.vendor.example", File.ReadAllText(browsed).Trim());
 					Assert.Equal("", runner.Send("QuitGartelixAutoBackup", 0, 0));
 					Assert.True(runner.WaitEnded(), "Main did not end on the quit message");
