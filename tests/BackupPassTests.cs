@@ -14,7 +14,7 @@ using Xunit;
 namespace GalleVia.Tests
 {
 	// The engine's backup pass, errors, verify, clean-up, password and out of space, with the real service and shell.
-	public class Issue4aTests : IDisposable
+	public class BackupPassTests : IDisposable
 	{
 		readonly List<Plan> mPlans = new List<Plan>();
 		readonly List<string> mFolders = new List<string>();

@@ -20,7 +20,7 @@ using Rule = Galvilix.DataClad.DataAccess.ProcessingRules.ProcessingRuleRow;
 
 namespace GalleVia.Tests
 {
-	public class Issue4bTests
+	public class BackupPlanTests
 	{
 		static readonly string RulesFile = ConfigManager.Instance.AppDataPath("BackupRules.xml");
 		static readonly Control sInvoker = Program.Ui(() => { Control c = new Control(); IntPtr h = c.Handle; return c; });

@@ -15,7 +15,7 @@ using Xunit;
 namespace GalleVia.Tests
 {
 	// Restore: the restore program started by the shell, and the deleted-files restore screen.
-	public class Issue7Tests : IDisposable
+	public class RestoreTests : IDisposable
 	{
 		static readonly string RulesPath = ConfigManager.Instance.AppDataPath("BackupRules.xml");
 		readonly ProcessingRules mRules = new ProcessingRules();

@@ -13,7 +13,7 @@ namespace GalleVia.Tests
 {
 	// Registration, purchase, trial and updates, driven through the shell and the main window. The tests' browser
 	// (Browser.Command in the tests' config) notes the pages it opens in Program.BrowserLog.
-	public class Issue5Tests : IDisposable
+	public class RegistrationAndUpdateTests : IDisposable
 	{
 		static readonly string RegistryBase = ConfigurationManager.AppSettings["Gartelix.RegistryBase"];
 		static readonly string Settings = Path.Combine(Program.InstallDir, "config/BackMeUp.xml");
@@ -24,7 +24,7 @@ namespace GalleVia.Tests
 		readonly long mLogStart;
 		BMUMonitorShell mShell;
 
-		public Issue5Tests()
+		public RegistrationAndUpdateTests()
 		{
 			File.Delete(Program.BrowserLog);
 			mLogStart = File.Exists(mLog) ? new FileInfo(mLog).Length : 0;

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace GalleVia.Tests
 {
-	public class Issue8Tests
+	public class WelcomeDevicesAndAlertsTests
 	{
 		internal const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 		static readonly string RegistryBase = System.Configuration.ConfigurationManager.AppSettings["Gartelix.RegistryBase"];
@@ -534,20 +534,20 @@ namespace GalleVia.Tests
 
 		public override object InitializeLifetimeService() { return null; }
 
-		static BMUMonitorShell Shell { get { return (BMUMonitorShell)typeof(BMUMonitorApp).GetField("mBMUMonitorShell", Issue8Tests.Any).GetValue(null); } }
+		static BMUMonitorShell Shell { get { return (BMUMonitorShell)typeof(BMUMonitorApp).GetField("mBMUMonitorShell", WelcomeDevicesAndAlertsTests.Any).GetValue(null); } }
 
 		public void Start(string[] args)
 		{
 			Thread main = new Thread(delegate()
 			{
-				try { typeof(BMUMonitorApp).GetMethod("Main", Issue8Tests.Any).Invoke(null, new object[] { args }); }
+				try { typeof(BMUMonitorApp).GetMethod("Main", WelcomeDevicesAndAlertsTests.Any).Invoke(null, new object[] { args }); }
 				catch (TargetInvocationException e) { mError = e.InnerException; }
 				mEnded = true;
 			});
 			main.SetApartmentState(ApartmentState.STA);
 			main.Start();
 			new Thread(CancelDialogs) { IsBackground = true }.Start();
-			Issue8Tests.Until(() => mEnded || (uint)typeof(BMUMonitorShell).GetField("sQuitGartelixMessage", Issue8Tests.Any).GetValue(null) != 0, "Main to start");
+			WelcomeDevicesAndAlertsTests.Until(() => mEnded || (uint)typeof(BMUMonitorShell).GetField("sQuitGartelixMessage", WelcomeDevicesAndAlertsTests.Any).GetValue(null) != 0, "Main to start");
 		}
 
 		void CancelDialogs()
@@ -605,10 +605,10 @@ namespace GalleVia.Tests
 		public string Send(string name, int wParam, int lParam)
 		{
 			BMUMonitorShell shell = Shell;
-			List<string> result = Issue8Tests.Modal(shell, delegate()
+			List<string> result = WelcomeDevicesAndAlertsTests.Modal(shell, delegate()
 			{
 				Message m = Message.Create(shell.Handle, (int)User32.RegisterWindowMessage(name), (IntPtr)wParam, (IntPtr)lParam);
-				Issue8Tests.Call(shell, "WndProc", m);
+				WelcomeDevicesAndAlertsTests.Call(shell, "WndProc", m);
 			}, OnUi);
 			return String.Join(";", result.ToArray());
 		}

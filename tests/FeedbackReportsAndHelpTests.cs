@@ -16,7 +16,7 @@ using Xunit;
 
 namespace GalleVia.Tests
 {
-	public class Issue6Tests
+	public class FeedbackReportsAndHelpTests
 	{
 		static readonly string Outbox = Path.Combine(Program.InstallDir, "reports");
 

@@ -11,7 +11,7 @@ using Xunit;
 namespace GalleVia.Tests
 {
 	/// <summary>The main window and tray jobs, on a running shell attached to the service with two plans.</summary>
-	public class Issue3Tests : IDisposable
+	public class TrayAndMainWindowTests : IDisposable
 	{
 		readonly Plan mDocs = new Plan("Documents", 3);
 		readonly Plan mPhotos = new Plan("Photos", 2);
@@ -19,7 +19,7 @@ namespace GalleVia.Tests
 		readonly BMUMonitorShell mShell;
 		readonly string mPrefs = File.ReadAllText(Path.Combine(Program.InstallDir, "config/UserPrefs.xml"));
 
-		public Issue3Tests()
+		public TrayAndMainWindowTests()
 		{
 			mShell = Program.StartShell();
 			Program.Ui(() => mShell.ShowBackupMonitor());
