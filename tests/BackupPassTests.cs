@@ -143,24 +143,26 @@ namespace GalleVia.Tests
 			Program.WaitFor(() => Label(docsPlan, "mFilesBackedUpLabel").StartsWith("3 " + Text("Items.Text")), "the count of the files backed up");
 			Assert.InRange(DateTime.Parse(new XMLSettings.Settings("", docsPlan.File).GetSettingStr("Instance", "LastUpdateTime", ""), System.Globalization.CultureInfo.InvariantCulture), DateTime.Now.AddMinutes(-1), DateTime.Now);
 
-			// While suspended a changed file waits; after resuming it is copied with the pass's status sequence.
+			// While suspended changed files wait; after resuming they are copied with the pass's status sequence.
 			List<StatusCode> statuses = new List<StatusCode>();
 			Sink(docsPlan).OnStatusChanged += (s, e) => { lock (statuses) statuses.Add(e.Status); };
 			Program.Ui(delegate() { mShell.DoSuspendBackups(); });
 			File.WriteAllText(Path.Combine(docs, "a.txt"), "changed a");
+			File.WriteAllText(Path.Combine(docs, "b {draft}.txt"), "changed b");
 			Program.Ui(delegate() { mShell.DoVerifyBackups(); });
 			Thread.Sleep(2000);
 			Assert.Equal("a.txt", File.ReadAllText(Stored(docsPlan, Path.Combine(docs, "a.txt"))));
 			Program.Ui(delegate() { mShell.DoResumeBackups(); });
 			Program.WaitFor(() => File.ReadAllText(Stored(docsPlan, Path.Combine(docs, "a.txt"))) == "changed a", "the changed file to be copied");
 			Program.WaitFor(() => { lock (statuses) return statuses.Count > 0 && statuses[statuses.Count - 1] == (StatusCode.Idle | StatusCode.IdleMask); }, "the pass to end");
+			Assert.Equal("changed b", File.ReadAllText(Stored(docsPlan, Path.Combine(docs, "b {draft}.txt"))));
 			lock (statuses)
 			{
 				Assert.Equal(StatusCode.Paused | StatusCode.PausedMask, statuses[0]);
 				Assert.Equal(new StatusCode[] { StatusCode.InProgress | StatusCode.CatchingUp | StatusCode.CheckingMask, StatusCode.BackingUp | StatusCode.TransferringMask,
 					StatusCode.Idle | StatusCode.RunningMask | StatusCode.CompleteMask, StatusCode.Idle | StatusCode.IdleMask }, statuses.GetRange(statuses.Count - 4, 4).ToArray());
 			}
-			// A name with braces is reported as it is, not taken for a format.
+			// The shell saw this pass: a name with braces is reported as it is, not taken for a format.
 			string log = Program.ReadFrom(RollingTextWriterTraceListener.CurrentLogFileName("GalleVia.exe.log", DateTime.Now), 0);
 			Assert.Contains(String.Format(Text("SentTo.Text"), "a.txt", "Documents"), log);
 			Assert.Contains(String.Format(Text("SentTo.Text"), "b {draft}.txt", "Documents"), log);
