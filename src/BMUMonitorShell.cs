@@ -554,9 +554,9 @@ namespace Galvilix.BMU.Tools
             }
         }
 
-		public void SetOpenModalForm(System.Windows.Forms.Form form, string fString)
+		public void SetOpenModalForm(System.Windows.Forms.Form form, string selectedItem)
 		{
-			mSelectedItem = fString;
+			mSelectedItem = selectedItem;
 			mOpenModalForm = form;
 		}
 		
@@ -610,7 +610,7 @@ namespace Galvilix.BMU.Tools
 			else if (mGartelixMain == null)
 			{
 				mGartelixMain = new GartelixMain(this);
-				mGartelixMain.Closed += new EventHandler(mBackupQuatre_Closed);
+				mGartelixMain.Closed += new EventHandler(mGartelixMain_Closed);
 
 				ShowGartelixMain();
 
@@ -2181,7 +2181,7 @@ namespace Galvilix.BMU.Tools
 			Galvilix.Interop.Shell32.FlushMemory();
 		}
 
-		private void mBackupQuatre_Closed(object sender, System.EventArgs e)
+		private void mGartelixMain_Closed(object sender, System.EventArgs e)
 		{
 			//need to free up window reference here
 			mGartelixMain = null;

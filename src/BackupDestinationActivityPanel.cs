@@ -894,22 +894,22 @@ namespace Galvilix.BMU.Tools {
 				// Stays -1 when free space is zero, so the label is left empty and the colour
 				// check below turns it red. UInt64.MaxValue is treated as unlimited space and
 				// counts as 100, which leaves the label empty but green.
-				int usedPercent							= -1;
+				int freePercent							= -1;
 				if (freeSpace == UInt64.MaxValue)
-					usedPercent			= 100;
+					freePercent			= 100;
 				else if (freeSpace != 0)
 				{
-					// Share of capacity that is still free, not the share used, despite the
-					// variable name. Example: 30 GB free and 70 GB used gives 30 * 100 / (30 + 70)
+					// Share of capacity that is still free.
+					// Example: 30 GB free and 70 GB used gives 30 * 100 / (30 + 70)
 					// = 30. The float arithmetic keeps large byte counts from overflowing the
 					// product.
-					usedPercent			= (int)((float)freeSpace * 100.0 / ((float)freeSpace + (float)usedSpace));
+					freePercent			= (int)((float)freeSpace * 100.0 / ((float)freeSpace + (float)usedSpace));
 					spaceLabel.AppendFormat(resourcesFormStrings.GetString("Free.Text"),
 						Galvilix.Utility.Formatter.BytesToKBMBGB(freeSpace));
 				}
 				mFreeSpaceLabel.Text				= spaceLabel.ToString();
-				// Update % used display
-				System.Drawing.Color fgColor			= (usedPercent<10)?System.Drawing.Color.Red:System.Drawing.Color.Green;
+				// Update % free display
+				System.Drawing.Color fgColor			= (freePercent<10)?System.Drawing.Color.Red:System.Drawing.Color.Green;
 				mFreeSpaceLabel.ForeColor				= fgColor;
 
 				// File error message
@@ -942,8 +942,8 @@ namespace Galvilix.BMU.Tools {
 				// Nothing may actually have backed up
 				try {
 					System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo(System.Configuration.ConfigurationSettings.AppSettings["CurrentUICulture"]);
-					DateTime dt4 = System.Convert.ToDateTime(updateTimestring, System.Globalization.CultureInfo.InvariantCulture);
-					mStatusLabel.Text = resourcesFormStrings.GetString("BackupComplete.Text") + "\n" + string.Format(resourcesFormStrings.GetString("LastUpdateTime.Text"), dt4.ToString("G", ci));
+					DateTime updateTime = System.Convert.ToDateTime(updateTimestring, System.Globalization.CultureInfo.InvariantCulture);
+					mStatusLabel.Text = resourcesFormStrings.GetString("BackupComplete.Text") + "\n" + string.Format(resourcesFormStrings.GetString("LastUpdateTime.Text"), updateTime.ToString("G", ci));
 				}
 				catch {
 					mStatusLabel.Text = resourcesFormStrings.GetString("BackupComplete.Text") + "\n" + string.Format(resourcesFormStrings.GetString("LastUpdateTime.Text"), updateTimestring);

@@ -138,7 +138,7 @@ namespace Galvilix.BMU.Configuration
 			}
 		}
 
-		private static string LastName(string path)
+		private static string FolderName(string path)
 		{
 			string name = Path.GetFileName(path.TrimEnd('/', '\\'));
 			return name.Length > 0 ? name : path;
@@ -186,7 +186,7 @@ namespace Galvilix.BMU.Configuration
 				if (item.Rule != null)
 					item.Rule.Enabled = on;
 				else if (on)
-					ProcessingRulesHelper.AddRuleWithFilters(mRules, new Guid(ruleId), true, true, ConfigurationManager.AppSettings["RuleType"], LastName(item.Folder), "Include", providerId, new string[] { item.Folder });
+					ProcessingRulesHelper.AddRuleWithFilters(mRules, new Guid(ruleId), true, true, ConfigurationManager.AppSettings["RuleType"], FolderName(item.Folder), "Include", providerId, new string[] { item.Folder });
 				if (on && firstRule == null)
 					firstRule = ruleId;
 			}
@@ -194,7 +194,7 @@ namespace Galvilix.BMU.Configuration
 			if (!mModify)
 			{
 				mArgs["provider_name"] = mPhotos ? ConfigWizard.PhotoProvider : ConfigWizard.LocalDiskProvider;
-				mArgs["provider_instance_name"] = mName.Text.Trim().Length > 0 ? mName.Text.Trim() : LastName(dest);
+				mArgs["provider_instance_name"] = mName.Text.Trim().Length > 0 ? mName.Text.Trim() : FolderName(dest);
 				mArgs["dest"] = dest;
 				mArgs["secure"] = Boolean.FalseString;
 				mArgs["default_rule_id"] = firstRule;

@@ -176,12 +176,12 @@ namespace Galvilix.BMU.Tools
             return stringArray;
         }
 
-        private string[] CombineStringArrays(string[] array1, string[] array2)
+        private string[] CombineStringArrays(string[] first, string[] second)
         {
-            string[] tmpArray = new string[array1.Length + array2.Length];
-            array1.CopyTo(tmpArray, 0);
-            array2.CopyTo(tmpArray, array1.Length);
-            return tmpArray;
+            string[] combined = new string[first.Length + second.Length];
+            first.CopyTo(combined, 0);
+            second.CopyTo(combined, first.Length);
+            return combined;
         }
 
         /// <summary>

@@ -971,10 +971,10 @@ namespace Galvilix.BMU.Tools
 				// several deletions on one day give one entry. For example, two deletions at 09:00
 				// and 17:00 on the same day both become that day's short date under the current
 				// culture.
-				string dateInFileTimeFormat = DateTime.FromFileTime(Convert.ToInt64(deletedDate)).ToShortDateString();
-				if (!mDeletionDates.Contains(dateInFileTimeFormat))
+				string shortDate = DateTime.FromFileTime(Convert.ToInt64(deletedDate)).ToShortDateString();
+				if (!mDeletionDates.Contains(shortDate))
 				{
-					mDeletionDates.Add(dateInFileTimeFormat);
+					mDeletionDates.Add(shortDate);
 				}
 			}	
 			

@@ -218,10 +218,10 @@ namespace Galvilix.BMU.Tools
             brand.SetWindowIcon(this);
 
             //Set the window's background.
-            bool isSmallIcon = brand.SetWindowBackground(this);
+            bool backgroundChanged = brand.SetWindowBackground(this);
 
             //If background was changed, change the color of the texts, too.
-            if (isSmallIcon)
+            if (backgroundChanged)
             {
                 brand.SetRegularTextColor(TitleLabel);
                 brand.SetRegularTextColor(MsgLabel1);
