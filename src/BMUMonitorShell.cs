@@ -452,7 +452,6 @@ namespace Galvilix.BMU.Tools
 
 		private void BuildSysTrayIconList()
 		{
-			System.Reflection.Assembly PicturesAssembly = System.Reflection.Assembly.GetExecutingAssembly();
 			Bitmap trayStrip = (Bitmap)resourcesFormStrings.GetObject("SysTrayIcons.Image");
 
 			//Make background transparent 
@@ -1241,7 +1240,7 @@ namespace Galvilix.BMU.Tools
 
 						try
 						{
-							string feedbackLogFile = filename.ToString();
+							string feedbackLogFile = filename;
 							using (StreamWriter writer = File.CreateText(feedbackLogFile))
 							{
 								writer.WriteLine("Feedback Error: " + e.Message);
@@ -2251,12 +2250,12 @@ namespace Galvilix.BMU.Tools
 					break;
 				case NotifyUserEventArgs.NotifyUserFlag.SilentClickOK:
 					timeoutMS = 0;
-					flags =  flags = NotifyIconEx.NotifyInfoFlags.Error;
+					flags = NotifyIconEx.NotifyInfoFlags.Error;
 					break;
 				case NotifyUserEventArgs.NotifyUserFlag.SilentClickOKActWithStatus:
 					actWithStatus = true; 
 					timeoutMS = 0;
-					flags =  flags = NotifyIconEx.NotifyInfoFlags.Error;
+					flags = NotifyIconEx.NotifyInfoFlags.Error;
 					break;
 			}
 

@@ -638,8 +638,7 @@ namespace Galvilix.BMU.Tools
 				MessageBox.Show(this, resourcesFormStrings.GetString("MessageBoxBackupFailed.Text") + ex.Message, resourcesFormStrings.GetString("MessageBoxBackupFailedCaption.Text"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 				DBG.ERROR(ex.ToString());
 			}
-			BackupDestinationActivityPanel panel = mSelectedBackupPlan;
-			mShell.EngineController.DeleteMessageSink(panel.MessageSinkController.GetMessageSinkId());
+			mShell.EngineController.DeleteMessageSink(mSelectedBackupPlan.MessageSinkController.GetMessageSinkId());
 		}
 
 		/// <summary>

@@ -131,7 +131,7 @@ namespace Galvilix.BMU.Tools
 					if ( mDataSource != null ) 
 					{
 						// lock it
-						lock( ((System.Collections.ICollection)mDataSource).SyncRoot ) 
+						lock( mDataSource.SyncRoot ) 
 						{
 							// iterate over it...
 							foreach ( object item in mDataSource ) 

@@ -995,7 +995,7 @@ namespace Galvilix.BMU.Tools
 			ButtonItem checkedEntry = mDeletedDatesPanel.GetChecked();
 			if (checkedEntry != null)
 			{
-				mDeletedDatesPanel.Items.Remove((BaseItem)checkedEntry);
+				mDeletedDatesPanel.Items.Remove(checkedEntry);
 			}
 			mDeletionDates.Remove(mSelectedDateStr);
 			mMonthCalendar.RemoveBoldedDate(mSelectedDate);

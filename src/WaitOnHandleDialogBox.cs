@@ -193,7 +193,7 @@ namespace Galvilix.BMU.Tools
 			if (IsDisposed)
 				throw new ObjectDisposedException("WaitOnHandleDialogBox");
 
-			mWaitForServiceLabel.Text = (string)resourcesFormStrings.GetString("WaitingForService.Text");
+			mWaitForServiceLabel.Text = resourcesFormStrings.GetString("WaitingForService.Text");
 
 			mRestartServiceBtn.Enabled = true;
 			// Repaints now because the calling handler holds the message loop; the 1000 ms sleep
@@ -207,7 +207,7 @@ namespace Galvilix.BMU.Tools
 			if (IsDisposed)
 				throw new ObjectDisposedException("WaitOnHandleDialogBox");
 
-			mWaitForServiceLabel.Text = (string)resourcesFormStrings.GetString("RestartingService.Text");
+			mWaitForServiceLabel.Text = resourcesFormStrings.GetString("RestartingService.Text");
 
 			mRestartServiceBtn.Enabled = false;
 			this.Refresh();
