@@ -71,7 +71,6 @@ namespace Galvilix.BMU.Tools
 
         // Need to initialize Blacklist before creating BMUMonitorShell
         string[] items = Blacklist.LoadFromFile(ConfigManager.Instance.PathToConfig(@"config\blacklist.txt"));
-        // The blacklist must be filled before the shell is built, as the existing note says.
         Blacklist.Instance.Set(items);
         mBMUMonitorShell = new BMUMonitorShell(arguments);
 

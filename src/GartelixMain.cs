@@ -577,7 +577,7 @@ namespace Galvilix.BMU.Tools
 		}
 
 		/// <summary>
-		/// Shows a single modeless wait dialog bound to mServiceNotAvailableWaitHandle. The field
+		/// Shows a single modal wait dialog bound to mServiceNotAvailableWaitHandle. The field
 		/// is cleared when the dialog closes, so a later NotResponding status can show a new one.
 		/// </summary>
 		private void ShowNotRespondingDialog()

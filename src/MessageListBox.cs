@@ -6,7 +6,7 @@ namespace Galvilix.BMU.Tools
 	public class MessageListBox:System.Windows.Forms.UserControl
 	{
 		/// <summary>
-		/// _datasource holds the reference to the IList that generates
+		/// mDataSource holds the reference to the IList that generates
 		/// our data.  It's recomended that it subclass IBindingList
 		/// </summary>
 		private System.Collections.IList mDataSource;
